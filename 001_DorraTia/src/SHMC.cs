@@ -6,7 +6,7 @@ namespace DorraTia
     {
         /// <summary>
         /// Returns the trimmed input when it passes the check, otherwise the first variant whose
-        /// last digit is replaced by 0 through 8 that passes. When nothing passes, the trimmed
+        /// last digit is replaced by 0 through 9 that passes. When nothing passes, the trimmed
         /// input comes back unchanged. The ref parameter writes the trimmed value back to the
         /// caller.
         /// </summary>
@@ -21,7 +21,7 @@ namespace DorraTia
                 return mc;
 
             // Only the check digit changes; the first ten digits are always kept as they are.
-            for (int i = 0; i < 9; i++)
+            for (int i = 0; i < 10; i++)
             {
                 var tmpMC = mc.Substring(0, 10) + i;
 

@@ -145,7 +145,7 @@ namespace AccWin.AccReports
 				lblSelDebitRem.Format = zDecFormat;
 				lblSelCreditRem.Format = zDecFormat;
 				lblSelDebitSum.Format = zDecFormat;
-				lblSelCreditRem.Format = zDecFormat;
+				lblSelCreditSum.Format = zDecFormat;
 				string zTooltip = "با Shift برای نمایش دفتر";
 				if (SharedData.AppConfig.DefDocument.ShowCostCenter)
 					zTooltip += (Constants.vbCrLf + "با Shif+Ctrl برای نمایش " + SharedData.AppConfig.DefDocument.CostCenterText);

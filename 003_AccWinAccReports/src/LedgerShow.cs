@@ -11,8 +11,6 @@ using System.Windows.Forms;
 using global::AccWin.AccTools;
 using global::AccWinData;
 using global::Telerik.WinControls;
-using global::Telerik.WinControls.Primitives;
-using global::Telerik.WinControls.RenderComponents;
 using global::Telerik.WinControls.UI;
 
 namespace AccWin.AccReports

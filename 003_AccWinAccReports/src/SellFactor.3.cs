@@ -1,12 +1,9 @@
 using System;
 using Telerik.WinControls.UI;
-using CrystalDecisions.CrystalReports.Engine;
-using CrystalDecisions.Shared;
 using AccWinData;
 using AccWin.AccTools;
 using DorraTia;
 using static AccWinData.dsDoc;
-using AccWinData.dsAccountsTableAdapters;
 using System.Linq;
 
 namespace AccWin.AccReports

@@ -305,7 +305,7 @@ namespace AccWin.AccReports
                 string[] SDest = Language.ReversNumFromStandardText(S_Dest).Split(new char[] { ';' });
                 if (SDest.Length >= 5)
                 {
-                    dsAccounts.AccListRow ar = SharedData.FindAccListRow(long.Parse(SDest[1]), long.Parse(SDest[2]), long.Parse(SDest[3]), long.Parse(SDest[4]));
+                    dsAccounts.AccListRow ar = SharedData.FindAccListRow(long.Parse(SDest[1]), long.Parse(SDest[2]), long.Parse(SDest[3]), long.Parse(SDest[4]), true, false);
                     if (ar != null)
                         S_Dest = ar.Title;
                 }

@@ -47,9 +47,6 @@ namespace AccWinData.dsDocTableAdapters
             return Cmd;
         }
 
-        /// <summary>The connection the adapter's commands use.</summary>
-        public SqlConnection Connection => _adapter.SelectCommand.Connection;
-
         /// <summary>Points all four commands at Conn.</summary>
         public void SetConnection(SqlConnection Conn)
         {

@@ -57,8 +57,8 @@ namespace AccWin.AccTools
             public decimal UnitMultiply = 1;
             public int OrderDecimals = 0;
             public bool PriceSwap = false;
-            public string DescBuy = "خرید «وزن» «واحد حمل» «سفارش» فی «فی خرید» «مدت خرید»«سررسید» سفارش «شماره سفارش» «تاريخ»";
-            public string DescSell = "فروش «وزن» «واحد حمل» «سفارش» فی «فی فروش» «مدت فروش»«سررسید» سفارش «شماره سفارش» «تاريخ»";
+            public string DescBuy = "خرید «وزن» «واحد حمل» «سفارش» فی «فی خرید» «مدت خرید»«سررسید» سفارش «شماره سفارش» «تاریخ»";
+            public string DescSell = "فروش «وزن» «واحد حمل» «سفارش» فی «فی فروش» «مدت فروش»«سررسید» سفارش «شماره سفارش» «تاریخ»";
             public string DescSood = "سود «سفارش» «وزن» «واحد حمل» فی «سود» سفارش «شماره سفارش»";
             public string DescZian = "زیان «سفارش» «وزن» «واحد حمل» فی «زیان» سفارش «شماره سفارش»";
             public string DescHaml = "هزینه حمل «سفارش» «وزن» «واحد حمل» سفارش «شماره سفارش» به «مقصد»";

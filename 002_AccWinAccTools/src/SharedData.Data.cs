@@ -85,10 +85,11 @@ namespace AccWin.AccTools
 
         /// <summary>
         /// Loads the chart (levels, links, info), builds AccList from it, and loads the small
-        /// lists and the users.
+        /// lists and the users; the current user is then his newly loaded row.
         /// </summary>
         public static void LoadData()
         {
+            long UserID = PublicValues.CurUser is null ? 0L : PublicValues.CurUser.ID;
             FindAccListClearCash();
             dsoAccounts.Clear();
             dsoApp.Clear();
@@ -103,6 +104,8 @@ namespace AccWin.AccTools
             daPersonInfo.Fill(dsoAccounts.AccPersonInfo);
             daSmallLists.Fill(dsoApp.SmallLists);
             new SqlDataAdapter("SELECT ID, UserName, SellFactor, POS, SalesAccess FROM Users", MainConnection).Fill(dsoUsers.Users);
+            if (UserID > 0L)
+                PublicValues.CurUser = dsoUsers.Users.FindByID(UserID);
             // One AccList row for each account at each level, with its code parts joined as
             // FindAccListRow(codes...) joins those of a new account.
             const string Sep = "\u202A-\u202B";

@@ -273,7 +273,7 @@ namespace AccWin.AccTools
                     {
                         // The insert point is the end of the selection. For "hello" with
                         // SelectionStart 1 and SelectionLength 2, P is 3, and inserting "ab" gives
-                        // "helabllo" with the caret at 5.
+                        // "helablo" with the caret at 5.
                         int P = Box.SelectionStart + Box.SelectionLength;
                         Result = Box.Text.Substring(0, P) + Text;
                         if (P < Box.Text.Length)

@@ -390,8 +390,10 @@ namespace AccWin.AccReports
 					panel.cb6Col.Checked = form.cb6Col.Checked;
 					if (SharedData.AppConfig.DefDocument.ShowCostCenter)
 					{
-						panel.acCostCenterFrom.SetSelected(0L, 0L, form.acCostCenterFrom.SelectedAcc.DetailID1, 0L);
-						panel.acCostCenterTo.SetSelected(0L, 0L, form.acCostCenterTo.SelectedAcc.DetailID1, 0L);
+						if (form.acCostCenterFrom.SelectedRow != null)
+							panel.acCostCenterFrom.SetSelected(0L, 0L, form.acCostCenterFrom.SelectedAcc.DetailID1, 0L);
+						if (form.acCostCenterTo.SelectedRow != null)
+							panel.acCostCenterTo.SetSelected(0L, 0L, form.acCostCenterTo.SelectedAcc.DetailID1, 0L);
 						if (form.rbCostCenterRange.IsChecked)
 							panel.rbCostCenterRange.IsChecked = true;
 						if (form.rbCostCenterDar.IsChecked)
@@ -401,8 +403,10 @@ namespace AccWin.AccReports
 					}
 					if (SharedData.AppConfig.DefDocument.ShowProject)
 					{
-						panel.acProjectFrom.SetSelected(0L, 0L, form.acProjectFrom.SelectedAcc.DetailID1, 0L);
-						panel.acProjectTo.SetSelected(0L, 0L, form.acProjectTo.SelectedAcc.DetailID1, 0L);
+						if (form.acProjectFrom.SelectedRow != null)
+							panel.acProjectFrom.SetSelected(0L, 0L, form.acProjectFrom.SelectedAcc.DetailID1, 0L);
+						if (form.acProjectTo.SelectedRow != null)
+							panel.acProjectTo.SetSelected(0L, 0L, form.acProjectTo.SelectedAcc.DetailID1, 0L);
 						if (form.rbProjectRange.IsChecked)
 							panel.rbProjectRange.IsChecked = true;
 						if (form.rbProjectDar.IsChecked)

@@ -39,7 +39,7 @@ namespace AccWin.AccTools
             if (Text.Length == 0)
                 Select(null);
             else
-                Select(FindByCode(Text) ?? SharedData.FindAccListRowTitle(Text));
+                Select(FindByCode(Text) ?? SharedData.FindAccListRowTitle(Text) ?? FindCostCenterOrProject(Text));
         }
 
         static dsAccounts.AccListRow FindByCode(string Code)
@@ -48,6 +48,15 @@ namespace AccWin.AccTools
             Code = Code.Replace("\u202A", "").Replace("\u202B", "").Replace("-", "\u202A-\u202B").Replace("'", "''");
             var rows = SharedData.dsoAccounts.AccList.Select("Code='" + Code + "'");
             return rows.Length > 0 ? (dsAccounts.AccListRow)rows[0] : null;
+        }
+
+        /// <summary>Cost centers and projects are detail rows that need not stand in the chart.</summary>
+        static dsAccounts.AccListRow FindCostCenterOrProject(string Code)
+        {
+            long ID = SharedData.FindCostCenter(Code);
+            if (ID == 0L)
+                ID = SharedData.FindProject(Code);
+            return ID == 0L ? null : SharedData.FindAccListRow(0L, 0L, ID, 0L, true, false);
         }
 
         void Select(dsAccounts.AccListRow Row)
@@ -64,7 +73,7 @@ namespace AccWin.AccTools
 
         public void SetSelected(long TotalID, long ControlID, long DetailID1, long DetailID2)
         {
-            Select(SharedData.FindAccListRow(TotalID, ControlID, DetailID1, DetailID2, false, false));
+            Select(SharedData.FindAccListRow(TotalID, ControlID, DetailID1, DetailID2, true, false));
         }
     }
 

@@ -34,8 +34,10 @@ namespace AccWin.AccReports
 
         int FirstVisibleColumn()
         {
-            var col = Columns.GetFirstColumn(DataGridViewElementStates.Visible);
-            return col is null ? -1 : col.Index;
+            foreach (DataGridViewColumn col in Columns)
+                if (col.Visible)
+                    return col.Index;
+            return -1;
         }
 
         /// <summary>The rows marked with Insert.</summary>

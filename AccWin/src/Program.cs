@@ -48,6 +48,7 @@ namespace AccWin
         {
             Text = "AccWin - " + SharedData.CurDataBase;
             IsMdiContainer = true;
+            Bounds = Screen.PrimaryScreen.WorkingArea;
             WindowState = FormWindowState.Maximized;
             var Reports = new ToolStripMenuItem("گزارش‌ها");
             Reports.DropDownItems.Add("تراز آزمایشی", null, (s, e) => ShowChild(new BalancePanel()));

@@ -160,8 +160,11 @@ namespace AccWin.Tests
             var sub = Last<BalanceShow>();
             Assert.Equal(AccTypes.BookType.Total, sub._BalanceForm.type);
             Assert.Equal("1-01 1000 0 200 500 700 0; 1-02 0 0 500 0 500 0", Rows(sub.dsMain));
+            // Load ends on the last row; the select button marks the current row.
+            Assert.Equal(1, sub.grdMainNoAutoSize.CurrentRowIndex);
             sub.btnSelect.PerformClick();
-            Assert.Equal(new[] { "200", "500", "700", "0" }, Texts(sub.lblSelDebitSum, sub.lblSelCreditSum, sub.lblSelDebitRem, sub.lblSelCreditRem));
+            Assert.Equal(new[] { "500", "0", "500", "0" }, Texts(sub.lblSelDebitSum, sub.lblSelCreditSum, sub.lblSelDebitRem, sub.lblSelCreditRem));
+            sub.grdMainNoAutoSize.CurrentCell = sub.grdMainNoAutoSize.Rows[0].Cells[sub.dgcCode.Index];
             sub.btnSelect.PerformClick();
             Assert.Equal(new[] { "700", "500", "1,200" }, Texts(sub.lblSelDebitSum, sub.lblSelCreditSum, sub.lblSelDebitRem));
             sub.btnCostCenter.PerformClick();

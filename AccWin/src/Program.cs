@@ -48,6 +48,7 @@ namespace AccWin
         {
             Text = "AccWin - " + SharedData.CurDataBase;
             IsMdiContainer = true;
+            StartPosition = FormStartPosition.Manual;
             Bounds = Screen.PrimaryScreen.WorkingArea;
             WindowState = FormWindowState.Maximized;
             var Reports = new ToolStripMenuItem("گزارش‌ها");

@@ -426,6 +426,25 @@ namespace AccWin.Tests
             Assert.Equal(120, s.NumberColumnWidth);
         }
 
+        // Job 11: SetConnection points all four commands of an adapter at a connection, and back at MainConnection.
+        [Fact]
+        public void SetConnectionMovesAdapter()
+        {
+            Db.NewDatabase();
+            string First = SharedData.CurDataBase;
+            Db.NewDatabase();
+            SharedData.CurDataBase = First;
+            using (var Other = PublicValues.GetConnection(30))
+            {
+                SharedData.SetConnection(SharedData.daTotal, Other);
+                SharedData.dsoAccounts.AccTotal.AddAccTotalRow("7", "سرمایه", -1, 0, "", 0L, 0m, 0m, DateTime.Now, 1L, "", "سرمایه");
+                SharedData.daTotal.Update(SharedData.dsoAccounts.AccTotal);
+                Assert.Equal(1, Read("SELECT COUNT(*) FROM AccTotal WHERE Code = @p0", "7"));
+                SharedData.SetConnection(SharedData.daTotal);
+                Assert.Same(SharedData.MainConnection, SharedData.daTotal.DeleteCommand.Connection);
+            }
+        }
+
         // Job 12: Between includes both ends, false when they are reversed; Contains is false for no list.
         [Theory]
         [InlineData(1, 1, 10, true)]

@@ -65,19 +65,8 @@ namespace AccWin.AccReports
             var Acc = P.acAccount.SelectedRow == null ? null : P.acAccount.SelectedAcc;
             string Column = costCenterView ? "CostCenterID" : "ProjectID", Name = costCenterView ? SharedData.AppConfig.DefDocument.CostCenterText : SharedData.AppConfig.DefDocument.ProjectText;
             var Cmd = new SqlCommand { Connection = SharedData.MainConnection };
-            string Where = "";
-            if (Acc != null)
-            {
-                // The account's levels that are set: the account and every account under it.
-                long[] IDs = { Acc.TotalID, Acc.ControlID, Acc.DetailID1, Acc.DetailID2 };
-                string[] Levels = { "TotalID", "ControlID", "DetailID1", "DetailID2" };
-                for (int i = 0; i < 4; i++)
-                    if (IDs[i] > 0)
-                    {
-                        Where += " AND i." + Levels[i] + " = @ID" + i;
-                        Cmd.Parameters.AddWithValue("@ID" + i, IDs[i]);
-                    }
-            }
+            // The account and every account under it.
+            string Where = Acc == null ? "" : " AND " + LedgerShow.AccountFilter(Cmd, "i.", "@", Acc);
             var Table = dsMain.AccBalanceReport;
             Table.Clear();
             var Listed = new HashSet<long>();

@@ -145,10 +145,8 @@ namespace AccWin.AccReports
                 Where += " AND i." + LevelColumns[i] + " = @ID" + i;
                 Cmd.Parameters.AddWithValue("@ID" + i, IDs[i]);
             }
-            if (SharedData.AppConfig.DefDocument.ShowCostCenter)
-                Where += DetailFilter(Cmd, "CostCenterID", P.rbCostCenterRange.IsChecked, P.rbCostCenterDar.IsChecked, P.rbCostCenterNaDar.IsChecked, P.acCostCenterFrom, P.acCostCenterTo, SharedData.FindCostCenterIDs);
-            if (SharedData.AppConfig.DefDocument.ShowProject)
-                Where += DetailFilter(Cmd, "ProjectID", P.rbProjectRange.IsChecked, P.rbProjectDar.IsChecked, P.rbProjectNaDar.IsChecked, P.acProjectFrom, P.acProjectTo, SharedData.FindProjectIDs);
+            Where += DetailFilter(Cmd, "CostCenterID", SharedData.AppConfig.DefDocument.ShowCostCenter, P.rbCostCenterRange.IsChecked, P.rbCostCenterDar.IsChecked, P.rbCostCenterNaDar.IsChecked, P.acCostCenterFrom, P.acCostCenterTo, SharedData.FindCostCenterIDs);
+            Where += DetailFilter(Cmd, "ProjectID", SharedData.AppConfig.DefDocument.ShowProject, P.rbProjectRange.IsChecked, P.rbProjectDar.IsChecked, P.rbProjectNaDar.IsChecked, P.acProjectFrom, P.acProjectTo, SharedData.FindProjectIDs);
             var Table = dsMain.AccBalanceReport;
             Table.Clear();
             var Listed = new HashSet<string>();
@@ -192,11 +190,15 @@ namespace AccWin.AccReports
         }
 
         /// <summary>
-        /// The cost center (or project) filter: the IDs of the selectors' code range, one end alone
-        /// being a range of one and neither end no filter; or the items with one; or without.
+        /// The cost center (or project) filter on the items (i) when the settings show them: the
+        /// IDs of the selectors' code range, one end alone being a range of one and neither end no
+        /// filter; or the items with one; or without. The balance, the ledger it opens and the
+        /// balance by cost center all filter through it, so they agree on the same settings.
         /// </summary>
-        static string DetailFilter(SqlCommand Cmd, string Column, bool Range, bool Dar, bool NaDar, AccAccountFull From, AccAccountFull To, Func<string, string, string> FindIDs)
+        internal static string DetailFilter(SqlCommand Cmd, string Column, bool Shown, bool Range, bool Dar, bool NaDar, AccAccountFull From, AccAccountFull To, Func<string, string, string> FindIDs)
         {
+            if (!Shown)
+                return "";
             if (Dar)
                 return " AND i." + Column + " > 0";
             if (NaDar)

@@ -260,8 +260,8 @@ namespace AccWin.AccReports
             using (var Cmd = new SqlCommand("", SharedData.MainConnection))
             {
                 string Where = AccountFilter(Cmd, "i.", "@", Acc) + " AND h.DocType IN (@k1, @k2, @k3, @k4)" +
-                    DetailFilter(Cmd, "i.CostCenterID", "@cc", SharedData.AppConfig.DefDocument.ShowCostCenter, Panel.rbCostCenterRange.IsChecked, Panel.rbCostCenterDar.IsChecked, Panel.rbCostCenterNaDar.IsChecked, Panel.acCostCenterFrom, Panel.acCostCenterTo, SharedData.FindCostCenterIDs) +
-                    DetailFilter(Cmd, "i.ProjectID", "@pr", SharedData.AppConfig.DefDocument.ShowProject, Panel.rbProjectRange.IsChecked, Panel.rbProjectDar.IsChecked, Panel.rbProjectNaDar.IsChecked, Panel.acProjectFrom, Panel.acProjectTo, SharedData.FindProjectIDs);
+                    BalanceShow.DetailFilter(Cmd, "CostCenterID", SharedData.AppConfig.DefDocument.ShowCostCenter, Panel.rbCostCenterRange.IsChecked, Panel.rbCostCenterDar.IsChecked, Panel.rbCostCenterNaDar.IsChecked, Panel.acCostCenterFrom, Panel.acCostCenterTo, SharedData.FindCostCenterIDs) +
+                    BalanceShow.DetailFilter(Cmd, "ProjectID", SharedData.AppConfig.DefDocument.ShowProject, Panel.rbProjectRange.IsChecked, Panel.rbProjectDar.IsChecked, Panel.rbProjectNaDar.IsChecked, Panel.acProjectFrom, Panel.acProjectTo, SharedData.FindProjectIDs);
                 // An unticked kind asks for DocType 0, which no document has.
                 Cmd.Parameters.AddWithValue("@k1", Panel.cbInitial.Checked ? 1 : 0);
                 Cmd.Parameters.AddWithValue("@k2", Panel.cbPermanent.Checked ? 2 : 0);
@@ -361,7 +361,7 @@ namespace AccWin.AccReports
         }
 
         /// <summary>The conditions on an account's four level columns; a zero level takes in every account under the levels above it.</summary>
-        private static string AccountFilter(SqlCommand Cmd, string Column, string Param, dsAccounts.AccListRow Acc)
+        internal static string AccountFilter(SqlCommand Cmd, string Column, string Param, dsAccounts.AccListRow Acc)
         {
             string[] Levels = { "TotalID", "ControlID", "DetailID1", "DetailID2" };
             long[] IDs = { Acc.TotalID, Acc.ControlID, Acc.DetailID1, Acc.DetailID2 };
@@ -379,34 +379,6 @@ namespace AccWin.AccReports
                 }
             }
             return Res;
-        }
-
-        /// <summary>
-        /// The cost-center (or project) condition: the items whose one falls in the codes chosen
-        /// (none chosen: no condition), that have one, or that have none.
-        /// </summary>
-        private static string DetailFilter(SqlCommand Cmd, string Column, string Param, bool Shown, bool Range, bool Dar, bool NaDar, AccAccountFull From, AccAccountFull To, Func<string, string, string> FindIDs)
-        {
-            if (!Shown)
-                return string.Empty;
-            if (Dar)
-                return " AND " + Column + " > 0";
-            if (NaDar)
-                return " AND COALESCE(" + Column + ", 0) = 0";
-            if (!Range || From.SelectedAcc is null && To.SelectedAcc is null)
-                return string.Empty;
-            string[] IDs = FindIDs(DetailCode(From, string.Empty), DetailCode(To, "\uFFFF")).Split(',');
-            for (int i = 0; i < IDs.Length; i++)
-            {
-                Cmd.Parameters.AddWithValue(Param + i, long.Parse(IDs[i]));
-                IDs[i] = Param + i;
-            }
-            return " AND " + Column + " IN (" + string.Join(", ", IDs) + ")";
-        }
-
-        private static string DetailCode(AccAccountFull Box, string None)
-        {
-            return Box.SelectedAcc is null ? None : SharedData.dsoAccounts.AccDetail.FindByID(Box.SelectedAcc.DetailID1).Code;
         }
 
         /// <summary>

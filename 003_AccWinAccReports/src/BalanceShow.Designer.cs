@@ -60,11 +60,7 @@ namespace AccWin.AccReports
             PlaceRow(pnlDown, 32, 4, Label14, lblSelDebitSum, lblSelCreditSum, lblSelDebitRem, lblSelCreditRem, cbShowSellfactor, btnShowSellfactor, lblShowSellfactorFlags);
             // btnGoods (the account's goods) opens no report in this program, so it stays off the window.
             PlaceRow(pnlDown, 62, 4, btnShowDoc, btnShowLedger, btnCostCenter, btnProject, btnSelect);
-            // The sell-factor flags' items, as in the ledger: all, the sixteen order kinds, others, undelivered.
-            for (int i = 0; i <= 16; i++)
-                lvShowSellfactor.Items.Add(SellFactor.GetSellFactorType(i - 1));
-            lvShowSellfactor.Items.Add("سایر");
-            lvShowSellfactor.Items.Add("بار نرفته");
+            LedgerShow.AddOrderKinds(lvShowSellfactor);
             lvShowSellfactor.Location = new Point(4, ClientSize.Height - pnlDown.Height - lvShowSellfactor.Height - 4);
             lvShowSellfactor.Anchor = AnchorStyles.Bottom | AnchorStyles.Left;
             // Controls dock from the last added: the panels first, then the grid fills the rest.

@@ -149,20 +149,27 @@ namespace AccWin.AccReports
             pnlButtons.Controls.AddRange(new Control[] { btnChangeAccount, cbShowSellfactor, btnShowSellfactor, lblShowSellfactorFlags });
             pnlDown.Controls.AddRange(new Control[] { pnlButtons, pnlSelectionSum, pnlSum, pnlTitle });
 
-            // The order kinds the undelivered orders are picked by: item 0 all, items 1-17 the
-            // payment kinds 0-16, item 18 the undelivered orders themselves.
             lvShowSellfactor = new ListView { CheckBoxes = true, View = View.Details, HeaderStyle = ColumnHeaderStyle.None, Visible = false, Size = new Size(220, 330), Anchor = AnchorStyles.Bottom | AnchorStyles.Right };
             lvShowSellfactor.Columns.Add("", 190);
-            for (int i = 0; i < 17; i++)
-                lvShowSellfactor.Items.Add(SellFactor.GetSellFactorType(i - 1));
-            lvShowSellfactor.Items.Add("سایر");
-            lvShowSellfactor.Items.Add("بار نرفته");
+            AddOrderKinds(lvShowSellfactor);
             lvShowSellfactor.Location = new Point(ClientSize.Width - lvShowSellfactor.Width - 8, ClientSize.Height - pnlDown.Height - lvShowSellfactor.Height);
 
             Controls.AddRange(new Control[] { lvShowSellfactor, grdMainNoAutoSize, pnlDown, pnlUp });
             Load += Ledger_Load;
             KeyPress += me_KeyPress;
             ResumeLayout(false);
+        }
+
+        /// <summary>
+        /// The order kinds the undelivered orders are picked by, in both reports' lists: item 0
+        /// all, items 1-17 the payment kinds 0-16, item 18 the undelivered orders themselves.
+        /// </summary>
+        internal static void AddOrderKinds(ListView List)
+        {
+            for (int i = 0; i < 17; i++)
+                List.Items.Add(SellFactor.GetSellFactorType(i - 1));
+            List.Items.Add("سایر");
+            List.Items.Add("بار نرفته");
         }
 
         private static Label UpLabel(string Text)

@@ -37,7 +37,7 @@ namespace AccWin.Tests
         // Items: account, debit, credit, cost center.
         static void Doc(long number, DateTime date, int kind, params object[] items)
         {
-            var id = Db.Exec("INSERT INTO AccDocHeader(Number, DocDate, DocType) VALUES(@p0, @p1, @p2); SELECT ID FROM AccDocHeader WHERE ID = SCOPE_IDENTITY()", number, date, kind);
+            var id = Db.DocHeader(number, date, kind);
             for (int i = 0; i < items.Length; i += 4)
             {
                 var a = (AccWinData.dsAccounts.AccListRow)items[i];

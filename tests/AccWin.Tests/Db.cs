@@ -85,6 +85,12 @@ namespace AccWin.Tests
             PublicValues.CurUser = SharedData.dsoUsers.Users[SharedData.dsoUsers.Users.Count - 1];
         }
 
+        /// <summary>A document header; its ID.</summary>
+        public static object DocHeader(long Number, DateTime Date, int Kind)
+        {
+            return Exec("INSERT INTO AccDocHeader(Number, DocDate, DocType) VALUES(@p0, @p1, @p2); SELECT ID FROM AccDocHeader WHERE ID = SCOPE_IDENTITY()", Number, Date, Kind);
+        }
+
         /// <summary>An account of the chart as four levels "1", "1-01", "1-01-001", ..., each level row saved with its link.</summary>
         public static long Level(string Table, string Code, string Title, int Type = -1)
         {

@@ -28,7 +28,7 @@ namespace AccWin.Tests
 
         static void Doc(long number, DateTime date, int type, AccWinData.dsAccounts.AccListRow acc, decimal debit, decimal credit, AccWinData.dsAccounts.AccListRow other)
         {
-            var id = Db.Exec("INSERT INTO AccDocHeader(Number, DocDate, DocType) VALUES(@p0, @p1, @p2); SELECT ID FROM AccDocHeader WHERE ID = SCOPE_IDENTITY()", number, date, type);
+            var id = Db.DocHeader(number, date, type);
             const string item = "INSERT INTO AccDocItem(DocID, TotalID, ControlID, DetailID1, DetailID2, Debit, Credit, Description) VALUES(@p0, @p1, @p2, @p3, 0, @p4, @p5, @p6)";
             Db.Exec(item, id, acc.TotalID, acc.ControlID, acc.DetailID1, debit, credit, "سند " + number);
             Db.Exec(item, id, other.TotalID, other.ControlID, other.DetailID1, credit, debit, "مقابل");

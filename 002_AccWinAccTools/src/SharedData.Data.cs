@@ -1,4 +1,5 @@
 using System.Data;
+using System.Linq;
 using System.Data.SqlClient;
 using AccWinData;
 
@@ -38,33 +39,21 @@ namespace AccWin.AccTools
         private static SqlDataAdapter NewAdapter(string Table, string Key, string Columns)
         {
             bool Identity = Key == "ID";
-            string[] Keys = Key.Split(',');
-            string[] Cols = Columns.Length > 0 ? Columns.Split(',') : new string[0];
-            for (int i = 0; i < Keys.Length; i++)
-                Keys[i] = Keys[i].Trim();
-            for (int i = 0; i < Cols.Length; i++)
-                Cols[i] = Cols[i].Trim();
-            string[] Written = Identity ? Cols : Concat(Keys, Cols);
+            string[] Keys = Key.Split(',').Select(k => k.Trim()).ToArray();
+            string[] Cols = Columns.Split(new[] { ',' }, System.StringSplitOptions.RemoveEmptyEntries).Select(c => c.Trim()).ToArray();
+            string[] Written = Identity ? Cols : Keys.Concat(Cols).ToArray();
             string All = Key + (Columns.Length > 0 ? ", " + Columns : "");
-            string Where = string.Join(" AND ", System.Array.ConvertAll(Keys, k => k + " = @Original_" + k));
+            string Where = string.Join(" AND ", Keys.Select(k => k + " = @Original_" + k));
             var da = new SqlDataAdapter();
             da.SelectCommand = new SqlCommand("SELECT " + All + " FROM " + Table, MainConnection);
-            string Insert = "INSERT INTO " + Table + "(" + string.Join(", ", Written) + ") VALUES(" + string.Join(", ", System.Array.ConvertAll(Written, Param)) + ")";
+            string Insert = "INSERT INTO " + Table + "(" + string.Join(", ", Written) + ") VALUES(" + string.Join(", ", Written.Select(Param)) + ")";
             if (Identity)
                 Insert += "; SELECT " + All + " FROM " + Table + " WHERE ID = SCOPE_IDENTITY()";
             da.InsertCommand = NewCommand(Insert, Written, new string[0]);
             da.InsertCommand.UpdatedRowSource = Identity ? UpdateRowSource.FirstReturnedRecord : UpdateRowSource.None;
-            da.UpdateCommand = NewCommand("UPDATE " + Table + " SET " + string.Join(", ", System.Array.ConvertAll(Written, c => c + " = " + Param(c))) + " WHERE " + Where, Written, Keys);
+            da.UpdateCommand = NewCommand("UPDATE " + Table + " SET " + string.Join(", ", Written.Select(c => c + " = " + Param(c))) + " WHERE " + Where, Written, Keys);
             da.DeleteCommand = NewCommand("DELETE FROM " + Table + " WHERE " + Where, new string[0], Keys);
             return da;
-        }
-
-        private static string[] Concat(string[] a, string[] b)
-        {
-            var r = new string[a.Length + b.Length];
-            a.CopyTo(r, 0);
-            b.CopyTo(r, a.Length);
-            return r;
         }
 
         private static string Param(string Column)

@@ -46,8 +46,6 @@ CREATE TABLE AccDocHeader (ID BIGINT IDENTITY(1,1) PRIMARY KEY, Number BIGINT, D
 GO
 CREATE TABLE AccDocItem (ID BIGINT IDENTITY(1,1) PRIMARY KEY, DocID BIGINT, TotalID BIGINT, ControlID BIGINT, DetailID1 BIGINT, DetailID2 BIGINT, Debit DECIMAL(18,4), Credit DECIMAL(18,4), Description NVARCHAR(2000), CostCenterID BIGINT, ProjectID BIGINT)
 GO
-CREATE TABLE AccPaiedFor (ID BIGINT IDENTITY(1,1) PRIMARY KEY, DocItemID BIGINT, PaiedForID BIGINT, Amount DECIMAL(18,4))
-GO
 -- The columns after Source hold the order state that the ledger reads through ViwAccSellFactorTrucks.
 CREATE TABLE AccSellFactor (ID BIGINT IDENTITY(1,1) PRIMARY KEY, Number BIGINT, OrderDate DATETIME,
     OrderTotalID BIGINT, OrderControlID BIGINT, OrderDetailID1 BIGINT, OrderDetailID2 BIGINT,

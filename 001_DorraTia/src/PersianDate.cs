@@ -28,9 +28,6 @@ namespace DorraTia
                 case "D":
                     _Date = pc.AddDays(_Date, Count);
                     break;
-                case "Y":
-                    _Date = pc.AddYears(_Date, Count);
-                    break;
                 default:
                     throw new ArgumentException("Part");
             }

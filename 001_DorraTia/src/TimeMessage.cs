@@ -28,8 +28,6 @@ namespace DorraTia
             tmrClose.Tick += (s, e) => { tmrClose.Stop(); Close(); };
         }
 
-        public string Message => txtMessage.Text;
-
         public void Show(int Time, string Text)
         {
             txtMessage.Clear();

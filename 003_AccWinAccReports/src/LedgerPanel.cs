@@ -80,6 +80,7 @@ namespace AccWin.AccReports
             Groups.Controls[4].Visible = SharedData.AppConfig.DefDocument.ShowCostCenter;
             Groups.Controls[5].Visible = SharedData.AppConfig.DefDocument.ShowProject;
             Controls.Add(Groups);
+            BalancePanel.SetDefaults(txtDocFrom, txtDocTo, txtDateFrom);
             ResumeLayout(false);
         }
 

@@ -126,9 +126,8 @@ namespace AccWin.AccReports
             lblCreditItem = SumLabel("", 90);
             lblTotalItem = SumLabel("", 90);
             AddRow(pnlSum, SumLabel("جمع کل", 110), lblDebitSum, lblCreditSum, lblDebitRem, lblCreditRem, lblDebitItem, lblCreditItem, lblTotalItem);
-            // The marking colour's swatch; a click marks the current row as Insert does.
+            // The marking colour's swatch.
             btnSelectionColor = new Button { Width = 20, FlatStyle = FlatStyle.Flat };
-            btnSelectionColor.Click += (s, e) => grdMainNoAutoSize.ProcessKeyDown(s, new KeyEventArgs(Keys.Insert), true);
             lblSelDebitSum = SumNumber();
             lblSelCreditSum = SumNumber();
             lblSelDebitRem = SumNumber();

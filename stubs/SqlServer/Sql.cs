@@ -13,25 +13,15 @@ static class Sql
         (new(@"\bN'", I), "'"),
         (new(@"\bINSERT\s+(?!INTO\b)", I), "INSERT INTO "),
         (new(@"\bSCOPE_IDENTITY\s*\(\s*\)", I), "last_insert_rowid()"),
-        (new(@"\b(BIG)?INT\s+IDENTITY\s*\(\s*\d+\s*,\s*\d+\s*\)(\s+NOT\s+NULL)?\s+PRIMARY\s+KEY(\s+CLUSTERED)?", I), "INTEGER PRIMARY KEY AUTOINCREMENT"),
-        (new(@"\(\s*MAX\s*\)", I), ""),
-        (new(@"\bISNULL\s*\(", I), "IFNULL("),
-        // Dates are kept as text in the form the stand-in binds DateTime parameters in.
-        (new(@"\bGETDATE\s*\(\s*\)", I), "strftime('%Y-%m-%d %H:%M:%f','now','localtime')"),
+        (new(@"\b(BIG)?INT\s+IDENTITY\s*\(\s*\d+\s*,\s*\d+\s*\)\s+PRIMARY\s+KEY", I), "INTEGER PRIMARY KEY AUTOINCREMENT"),
     ];
-
-    static readonly Regex Top = new(@"^\s*SELECT\s+TOP\s*\(?\s*(\d+)\s*\)?", I);
 
     // The statements of a batch, translated, one by one so that each gets its own row count.
     // SET options (NOCOUNT, ANSI_NULLS...) have no SQLite counterpart and are dropped.
     public static IEnumerable<string> Statements(string batch)
     {
-        foreach (var s in Split(Rules.Aggregate(batch, (t, r) => r.Item1.Replace(t, r.Item2))))
-        {
-            var m = Top.Match(s);
-            var st = m.Success ? "SELECT " + s[m.Length..] + " LIMIT " + m.Groups[1].Value : s;
+        foreach (var st in Split(Rules.Aggregate(batch, (t, r) => r.Item1.Replace(t, r.Item2))))
             if (st.Trim().Length > 0 && Verb(st) != "SET") yield return st;
-        }
     }
 
     public static string Verb(string st) => Regex.Match(st, @"^\s*(\w*)").Groups[1].Value.ToUpperInvariant();

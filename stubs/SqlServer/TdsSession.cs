@@ -201,7 +201,7 @@ sealed class TdsSession(TcpClient client, string dataDir, string schemaFile)
                             : Base1900.AddDays(BitConverter.ToInt32(b)).AddMilliseconds(Math.Round(BitConverter.ToUInt32(b, 4) * 10 / 3.0))),
                     };
                 }
-            case 0x6A: case 0x6C: // DECIMALN, NUMERICN: sign byte, then the unscaled magnitude
+            case 0x6C: // NUMERICN: sign byte, then the unscaled magnitude
                 {
                     r.ReadByte(); r.ReadByte();
                     int scale = r.ReadByte();
@@ -209,17 +209,7 @@ sealed class TdsSession(TcpClient client, string dataDir, string schemaFile)
                     if (b.Length == 0) return DBNull.Value;
                     return (b[0] == 1 ? 1 : -1) * (double)new BigInteger(b.AsSpan(1), true) / Math.Pow(10, scale);
                 }
-            case 0x28: case 0x2A: // DATEN, DATETIME2N: time in 10^-scale seconds, then days since 0001-01-01
-                {
-                    int scale = t == 0x2A ? r.ReadByte() : 7;
-                    var b = r.ReadBytes(r.ReadByte());
-                    if (b.Length == 0) return DBNull.Value;
-                    long time = 0;
-                    for (int i = b.Length - 4; i >= 0; i--) time = time << 8 | b[i];
-                    int days = b[^3] | b[^2] << 8 | b[^1] << 16;
-                    return DateText2(DateTime.MinValue.AddDays(days).AddTicks(time * (long)Math.Pow(10, 7 - scale)));
-                }
-            case 0xE7: case 0xEF: case 0xA7: case 0xAF: // NVARCHAR, NCHAR, VARCHAR, CHAR
+            case 0xE7: // NVARCHAR
                 {
                     int max = r.ReadUInt16();
                     r.ReadBytes(5);
@@ -237,7 +227,7 @@ sealed class TdsSession(TcpClient client, string dataDir, string schemaFile)
                         if (n == 0xFFFF) return DBNull.Value;
                         data = r.ReadBytes(n);
                     }
-                    return (t & 0x40) != 0 ? Encoding.Unicode.GetString(data) : Encoding.Latin1.GetString(data);
+                    return Encoding.Unicode.GetString(data);
                 }
             default:
                 throw new NotSupportedException($"Parameter type 0x{t:X2} is not served.");
@@ -309,9 +299,9 @@ sealed class TdsSession(TcpClient client, string dataDir, string schemaFile)
         {
             case "BIT": return 'b';
             case "BIGINT": return '8';
-            case "INT": case "SMALLINT": case "TINYINT": return '4';
-            case "DECIMAL": case "NUMERIC": case "MONEY": case "SMALLMONEY": case "FLOAT": case "DOUBLE": return 'f';
-            case "DATE": case "DATETIME": case "SMALLDATETIME": case "DATETIME2": return 'd';
+            case "INT": return '4';
+            case "DECIMAL": case "NUMERIC": case "FLOAT": case "DOUBLE": return 'f';
+            case "DATETIME": return 'd';
             case "INTEGER": case "REAL": case "TEXT": case "BLOB": case "": break; // no declared type
             default: return 's';
         }

@@ -117,8 +117,8 @@ namespace AccWin.Tests
                     var text = f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
                     if (text != null)
                         Texts.Add((string)text.GetValue(f));
-                    else if (f is DorraTia.TimeMessage tm)
-                        Texts.Add(tm.Message);
+                    else if (f is DorraTia.TimeMessage)
+                        Texts.Add(f.Controls[0].Text);
                     else
                         continue;
                     f.Close();

@@ -773,10 +773,10 @@ namespace AccWin.AccTools
         public static long FindCostCenterByTitle(string Title)
         {
             // The title is standardized, with digit shapes changed according to the global
-            // setting, before it is compared with TitleNoSpace.
+            // setting, and compared without its spaces with TitleNoSpace.
             Title = Language.StandardText(Title, false, SharedData.AppConfig.Global.ChangeDigitShapes);
             // As with codes, a title that fits more than one cost center returns 0.
-            var rows = (AccWinData.dsAccounts.AccDetailRow[])SharedData.dsoAccounts.AccDetail.Select("TitleNoSpace='" + Title + "' AND Type=21");
+            var rows = (AccWinData.dsAccounts.AccDetailRow[])SharedData.dsoAccounts.AccDetail.Select("TitleNoSpace='" + Language.RemoveSpace(Title) + "' AND Type=21");
             if (rows.Length == 1)
             {
                 return rows[0].ID;
@@ -861,9 +861,10 @@ namespace AccWin.AccTools
 
         public static long FindProjectByTitle(string Title)
         {
-            // The standardized title is compared with TitleNoSpace, and only one match counts.
+            // The standardized title is compared without its spaces with TitleNoSpace, and only
+            // one match counts.
             Title = Language.StandardText(Title);
-            var rows = (AccWinData.dsAccounts.AccDetailRow[])SharedData.dsoAccounts.AccDetail.Select("TitleNoSpace='" + Title + "' AND Type=22");
+            var rows = (AccWinData.dsAccounts.AccDetailRow[])SharedData.dsoAccounts.AccDetail.Select("TitleNoSpace='" + Language.RemoveSpace(Title) + "' AND Type=22");
             if (rows.Length == 1)
             {
                 return rows[0].ID;

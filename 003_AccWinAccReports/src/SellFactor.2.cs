@@ -296,7 +296,7 @@ namespace AccWin.AccReports
 			tempGenerateDocDescription = tempGenerateDocDescription.Replace(DorraTia.Language.StandardText("«درخواست»"), Row.Request.ToString("#"));
 			tempGenerateDocDescription = tempGenerateDocDescription.Replace(DorraTia.Language.StandardText("«نام راننده»"), string.Empty);
 			tempGenerateDocDescription = tempGenerateDocDescription.Replace(DorraTia.Language.StandardText("«تلفن راننده»"), string.Empty);
-			tempGenerateDocDescription = tempGenerateDocDescription.Replace(DorraTia.Language.StandardText("«واحد»"), AccTools.Common.GetUnitName(Row.RequestUnit));
+			tempGenerateDocDescription = tempGenerateDocDescription.Replace(DorraTia.Language.StandardText("«واحد»"), Row.IsRequestUnitNull() ? string.Empty : AccTools.Common.GetUnitName(Row.RequestUnit));
 			tempGenerateDocDescription = tempGenerateDocDescription.Replace(DorraTia.Language.StandardText("«تاريخ»"), DorraTia.PersianDate.GeorgianToPersian(Row.OrderDate, (AccTools.SharedData.AppConfig.Company.TarikhShamsi == false), (AccTools.SharedData.AppConfig.Company.TarikhBaGharn == false), "/"));
 			tempGenerateDocDescription = tempGenerateDocDescription.Replace(DorraTia.Language.StandardText("«تاريخ سفارش»"), DorraTia.PersianDate.GeorgianToPersian(Row.OrderDate, (AccTools.SharedData.AppConfig.Company.TarikhShamsi == false), (AccTools.SharedData.AppConfig.Company.TarikhBaGharn == false), "/")); tempGenerateDocDescription = tempGenerateDocDescription.Replace(DorraTia.Language.StandardText("«شماره سفارش»"), Row.Number.ToString());
 			tempGenerateDocDescription = tempGenerateDocDescription.Replace(DorraTia.Language.StandardText("«سریال»"), string.Empty);

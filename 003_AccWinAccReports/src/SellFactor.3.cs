@@ -280,9 +280,7 @@ namespace AccWin.AccReports
                 TruckRow.ChaperPrice = 0;
             Desc = Desc.Replace(Language.StandardText("«هزینه حمل»"), Math.Round(TruckRow.HamlPrice, Common.ActualPrecision(TruckRow.HamlPrice, SharedData.AppConfig.Company.SellFactor.OrderDecimals)).ToString(NumberFormat));
             Desc = Desc.Replace(Language.StandardText("«هزینه چاپر»"), Math.Round(TruckRow.ChaperPrice, Common.ActualPrecision(TruckRow.ChaperPrice, SharedData.AppConfig.Company.SellFactor.OrderDecimals)).ToString(NumberFormat));
-            // The bag count is rounded with the precision worked out for ChaperPrice, not for
-            // Pack.
-            Desc = Desc.Replace(Language.StandardText("«مقدار کیسه»"), Math.Round((decimal)TruckRow.Pack, Common.ActualPrecision(TruckRow.ChaperPrice, SharedData.AppConfig.Company.SellFactor.OrderDecimals)).ToString(NumberFormat));
+            Desc = Desc.Replace(Language.StandardText("«مقدار کیسه»"), Math.Round((decimal)TruckRow.Pack, Common.ActualPrecision((decimal)TruckRow.Pack, SharedData.AppConfig.Company.SellFactor.OrderDecimals)).ToString(NumberFormat));
             Desc = Desc.Replace(Language.StandardText("«بارنامه»"), TruckRow.BarName);
             string Str;
             AccListRow = SharedData.FindAccListRow(Row.SellerTotalID, Row.SellerControlID, Row.SellerDetailID1, Row.SellerDetailID2, true, false);
@@ -313,7 +311,7 @@ namespace AccWin.AccReports
             Desc = Desc.Replace(Language.StandardText("«درخواست»"), Row.Request.ToString("#"));
             Desc = Desc.Replace(Language.StandardText("«نام راننده»"), TruckRow.TruckName);
             Desc = Desc.Replace(Language.StandardText("«تلفن راننده»"), TruckRow.TruckTel);
-            AccWinData.dsApplication.SmallListsRow SmallListRow = SharedData.dsoApp.SmallLists.FindByID(Row.RequestUnit);
+            AccWinData.dsApplication.SmallListsRow SmallListRow = Row.IsRequestUnitNull() ? null : SharedData.dsoApp.SmallLists.FindByID(Row.RequestUnit);
 
             string RequestUnit_Title = string.Empty;
             if(SmallListRow != null)

@@ -296,12 +296,12 @@ namespace AccWin.Tests
             Assert.Equal(0, ds.AccControl.Count + ds.AccTotalControl.Count + ds.AccList.Count);
         }
 
-        // AccDetail 1: cost center 10 الف; 2: project 10 ب; 3, 4: cost centers 20 ج, 20 د.
+        // AccDetail 1: cost center 10 «مرکز الف»; 2: project 10 «پروژه ب»; 3, 4: cost centers 20 ج, 20 د.
         static void CostCenters()
         {
             Db.NewDatabase();
-            Db.Level("AccDetail", "10", "الف", 21);
-            Db.Level("AccDetail", "10", "ب", 22);
+            Db.Level("AccDetail", "10", "مرکز الف", 21);
+            Db.Level("AccDetail", "10", "پروژه ب", 22);
             Db.Level("AccDetail", "20", "ج", 21);
             Db.Level("AccDetail", "20", "د", 21);
             Db.User(false, false, false);
@@ -320,14 +320,14 @@ namespace AccWin.Tests
             Assert.Equal("-1,2", SharedData.FindProjectIDs("1", "2"));
         }
 
-        // By code (as typed or standard; a shared code counts as none), then title, else created with the type.
+        // By code (as typed or standard; a shared code counts as none), then title (spaces and all), else created with the type.
         [Theory]
         [InlineData(21, "۱۰", "x", 1)]
         [InlineData(21, "20", "د", 4)]
-        [InlineData(21, "", "الف", 1)]
+        [InlineData(21, "", "مرکز الف", 1)]
         [InlineData(21, "30", "ه", 5)]
         [InlineData(22, "10", "x", 2)]
-        [InlineData(22, "", "ب", 2)]
+        [InlineData(22, "", "پروژه ب", 2)]
         [InlineData(22, "30", "ه", 5)]
         public void CostCenterOrProject(int Type, string Code, string Title, long ID)
         {

@@ -39,7 +39,7 @@ namespace AccWin.Tests
             var ds = new dsDoc();
             var o = ds.AccSellFactor.AddAccSellFactorRow(120, new DateTime(2024, 9, 21), T, C, D, 0, T, C, S, 0, 9, 9, 9, 9, Type, 30.6m, Unit,
                 1500, 1200.25m, 0, 0, 2, 10, 0, 0, "انبار", true, "فوری", "تهران", "خیابان آزادی", "0012345678", "P7", "کارخانه");
-            var tr = ds.AccSellFactorTrucks.AddAccSellFactorTrucksRow(o, new DateTime(2024, 9, 26), 12.5m, "12-345", 300, 200, 40, "B-77", "علی", "0912", "S9", "B5");
+            var tr = ds.AccSellFactorTrucks.AddAccSellFactorTrucksRow(o, new DateTime(2024, 9, 26), 12.5m, "12-345", 300, 200, 12.5, "B-77", "علی", "0912", "S9", "B5");
             ds.AccSellFactorTrucksView.AddAccSellFactorTrucksViewRow(tr, "تن");
             return ds;
         }
@@ -87,7 +87,8 @@ namespace AccWin.Tests
                 Enumerable.Range(0, 3).Select(w => string.Join("|", Enumerable.Range(0, 12).Select(t => One(ds, t, w)))));
         }
 
-        // Every placeholder: 10 days from the truck (1403/07/15) or the order (1403/07/10); the request 30.6 written "#" as 31.
+        // Every placeholder: 10 days from the truck (1403/07/15) or the order (1403/07/10); the request 30.6 written "#" as 31;
+        // 12.5 bags with a whole chapper fee.
         [Fact]
         public void EveryPlaceholder()
         {
@@ -96,7 +97,7 @@ namespace AccWin.Tests
             Assert.Equal(new[] {
                 "نوین|پخش-نوین|سیمان|12.5|تن|تن|نرفته" + Mid + "15/07/1403| سررسید 10/07/1403|120|S9|1403/06/31|1403/06/31|1403/07/05|B5|کارخانه|کارخانه|انبار|انبار||تهران|خیابان آزادی|0012345678|||||||P7|31|علی|0912|تن",
                 "نوین|پخش-نوین|(سیمان)|30.6|تن|تن|" + Mid + "10/07/1403| سررسید 10/07/1403|120||1403/06/31|1403/06/31|||کارخانه|کارخانه|انبار|انبار|فوری|تهران|خیابان آزادی|0012345678|||||فولاد|نامشخص|P7|31|||تن",
-                "نوین|پخش-نوین|(سیمان)|12.5|تن|تن|12-345" + Mid + "15/07/1403| سررسید 10/07/1403|120|S9|1403/06/31|1403/06/31|1403/07/05|B5|کارخانه|کارخانه|انبار|انبار|فوری|تهران|خیابان آزادی|0012345678|300|200|40|B-77|فولاد|نامشخص|P7|31|علی|0912|تن" },
+                "نوین|پخش-نوین|(سیمان)|12.5|تن|تن|12-345" + Mid + "15/07/1403| سررسید 10/07/1403|120|S9|1403/06/31|1403/06/31|1403/07/05|B5|کارخانه|کارخانه|انبار|انبار|فوری|تهران|خیابان آزادی|0012345678|300|200|12.5|B-77|فولاد|نامشخص|P7|31|علی|0912|تن" },
                 All(ds, 2));
         }
 
@@ -184,6 +185,15 @@ namespace AccWin.Tests
                 SharedData.dsoApp.SmallLists.Clear();
             AccToolsSettings.AccSellFactorTypeVisable = Visible;
             Assert.Equal(new[] { Values, Row, Truck }, All(ds, 2));
+        }
+
+        // An order with no unit: «واحد» emptied in the order's and the truck's texts, as «واحد حمل» in the order's.
+        [Fact]
+        public void NoUnit()
+        {
+            var ds = Order("«واحد حمل»|«واحد»|«شماره سفارش»");
+            ds.AccSellFactor[0].SetRequestUnitNull();
+            Assert.Equal(new[] { "||120", "تن||120" }, new[] { One(ds, 2, 1), One(ds, 2, 2) });
         }
 
         /// <summary>The order with voucher 7 (two items) and an address; the numbers Stored already saved.</summary>

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 using AccWin.AccTools;
 using AccWinData;
@@ -78,7 +79,14 @@ namespace AccWin.AccReports
             foreach (var Item in new[] { miShowLedger, miShowCostCenter, miShowProject })
                 Item.Click += btnShowDoc_Click;
             btnSelect.Click += btnSelect_Click;
-            btnShowSellfactor.Click += (s, e) => lvShowSellfactor.Visible = !lvShowSellfactor.Visible;
+            // Ticking the box, or closing the list of order kinds, reports again, as in the ledger.
+            cbShowSellfactor.CheckedChanged += (s, e) => LoadData();
+            btnShowSellfactor.Click += (s, e) =>
+            {
+                lvShowSellfactor.Visible = !lvShowSellfactor.Visible;
+                if (!lvShowSellfactor.Visible)
+                    LoadData();
+            };
             ResumeLayout();
         }
 
@@ -145,6 +153,8 @@ namespace AccWin.AccReports
             Where += DetailFilter(Cmd, "ProjectID", SharedData.AppConfig.DefDocument.ShowProject, P.rbProjectRange.IsChecked, P.rbProjectDar.IsChecked, P.rbProjectNaDar.IsChecked, P.acProjectFrom, P.acProjectTo, SharedData.FindProjectIDs);
             var Table = dsMain.AccBalanceReport;
             Table.Clear();
+            var Children = ChartRows(IDs, Level, Keys);
+            var Orders = OrderFigures(Children);
             var Listed = new HashSet<string>();
             foreach (DataRow F in ReadFigures(Cmd, KeyList, Where, P.rbByDate.IsChecked, P.rbByDocNo.IsChecked, P.txtDateFrom.DateValue, P.txtDateTo.DateValue, P.txtDocFrom.Value, P.txtDocTo.Value, P.cbInitial.Checked, P.cbPermanent.Checked, P.cbNote.Checked, P.cbTerminator.Checked).Rows)
             {
@@ -153,19 +163,12 @@ namespace AccWin.AccReports
                     Key[i] = Convert.ToInt64(F[i]);
                 var Row = SharedData.FindAccListRow(Key[0], Key[1], Key[2], Key[3], false, true);
                 Listed.Add(Row.Code);
-                AddFigures(Table, Row.Code, Row.Title, F, Keys);
+                AddFigures(Table, Row.Code, Row.Title, F, Keys, Orders);
             }
-            if (P.cbShowAll.Checked)
-            {
-                // The chart's children of the account that have no figures are listed with zeros.
-                string Filter = LevelColumns[Keys - 1] + " > 0";
-                for (int i = 0; i < 4; i++)
-                    if (i != Keys - 1)
-                        Filter += " AND " + LevelColumns[i] + " = " + (i < Level ? IDs[i] : 0);
-                foreach (dsAccounts.AccListRow Row in SharedData.dsoAccounts.AccList.Select(Filter))
-                    if (Listed.Add(Row.Code))
-                        AddFigures(Table, Row.Code, Row.Title, null, 0);
-            }
+            // The chart's accounts with no figures are listed when all are asked for, or with their orders alone.
+            foreach (var Row in Children)
+                if ((P.cbShowAll.Checked || Orders.ContainsKey(Row.Code)) && Listed.Add(Row.Code))
+                    AddFigures(Table, Row.Code, Row.Title, null, 0, Orders);
             Table.DefaultView.Sort = "AccCode";
             dgcFirstDebit.Visible = P.cb6Col.Checked;
             dgcFirstCredit.Visible = P.cb6Col.Checked;
@@ -183,6 +186,48 @@ namespace AccWin.AccReports
             lblFromValue.Text = P.rbByDate.IsChecked ? P.txtDateFrom.Text : P.rbByDocNo.IsChecked ? P.txtDocFrom.Value.ToString() : "ابتدا";
             lblToValue.Text = P.rbByDate.IsChecked ? P.txtDateTo.Text : P.rbByDocNo.IsChecked ? P.txtDocTo.Value.ToString() : "انتها";
             lblItem.Text = Table.Count + " ردیف";
+        }
+
+        /// <summary>The chart's accounts the balance of the account with these IDs (of Level levels) lists, Keys levels deep.</summary>
+        static List<dsAccounts.AccListRow> ChartRows(long[] IDs, int Level, int Keys)
+        {
+            string Filter = "1 = 1";
+            for (int i = 0; i < 4; i++)
+                Filter += " AND " + LevelColumns[i] + (i < Level ? " = " + IDs[i] : i == Keys - 1 ? " > 0" : " = 0");
+            var Res = new List<dsAccounts.AccListRow>();
+            foreach (dsAccounts.AccListRow Row in SharedData.dsoAccounts.AccList.Select(Filter))
+                Res.Add(Row);
+            return Res;
+        }
+
+        /// <summary>
+        /// When «نمایش سفارش‌ها» is ticked, the debit and credit of each account's undelivered
+        /// orders, by its code, for the accounts that have any: the order rows that the account's
+        /// ledger adds (LedgerShow.AddSellfactorItems, with its access rule and this window's
+        /// order kinds), summed.
+        /// </summary>
+        private Dictionary<string, decimal[]> OrderFigures(List<dsAccounts.AccListRow> Accounts)
+        {
+            var Res = new Dictionary<string, decimal[]>();
+            if (!cbShowSellfactor.Checked)
+                return Res;
+            using (var Panel = new LedgerPanel())
+            using (var Ledger = new LedgerShow { _LedgerForm = Panel })
+            {
+                Ledger.cbShowSellfactor.IsChecked = true;
+                for (int i = 0; i < lvShowSellfactor.Items.Count; i++)
+                    Ledger.lvShowSellfactor.Items[i].Checked = lvShowSellfactor.Items[i].Checked;
+                var Rows = Ledger.dsMain.AccDocumentGoods;
+                foreach (var Acc in Accounts)
+                {
+                    Panel.acAccount.SetSelected(Acc.TotalID, Acc.ControlID, Acc.DetailID1, Acc.DetailID2);
+                    Rows.Clear();
+                    Ledger.AddSellfactorItems();
+                    if (Rows.Count > 0)
+                        Res[Acc.Code] = new[] { Rows.Sum(r => r.Debit), Rows.Sum(r => r.Credit) };
+                }
+            }
+            return Res;
         }
 
         /// <summary>
@@ -246,12 +291,20 @@ namespace AccWin.AccReports
             return Res;
         }
 
-        /// <summary>Adds a row of the figures in F from column At (none: zeros), with the remainder on its side.</summary>
-        internal static void AddFigures(dsReports.AccBalanceReportDataTable Table, string Code, string Title, DataRow F, int At)
+        /// <summary>
+        /// Adds a row of the figures in F from column At (none: zeros), the account's orders in
+        /// Orders added to its turnover, with the remainder on its side.
+        /// </summary>
+        internal static void AddFigures(dsReports.AccBalanceReportDataTable Table, string Code, string Title, DataRow F, int At, Dictionary<string, decimal[]> Orders = null)
         {
             var V = new decimal[4];
             for (int i = 0; F != null && i < 4; i++)
                 V[i] = Convert.ToDecimal(F[At + i]);
+            if (Orders != null && Orders.TryGetValue(Code, out var O))
+            {
+                V[2] += O[0];
+                V[3] += O[1];
+            }
             decimal Rem = V[0] + V[2] - V[1] - V[3];
             Table.AddAccBalanceReportRow(Code, Title, V[0], V[1], V[2], V[3], Math.Max(Rem, 0), Math.Max(-Rem, 0));
         }

@@ -336,6 +336,15 @@ namespace AccWin.AccReports
                 }
             }
             SetCounter();
+            AddSellfactorItems();
+        }
+
+        /// <summary>
+        /// Adds the undelivered order rows (CreateSellfactorItems); the balance sums an account's
+        /// order rows through here too.
+        /// </summary>
+        internal void AddSellfactorItems()
+        {
             try
             {
                 CreateSellfactorItems();

@@ -67,7 +67,7 @@ namespace AccWin.Tests
 
         // Code, opening, turnover and remaining debit and credit of each row, as the grid lists them.
         static string Rows(AccWinData.dsReports ds) => string.Join("; ", ds.AccBalanceReport.DefaultView.Cast<DataRowView>().Select(v => (AccWinData.dsReports.AccBalanceReportRow)v.Row)
-            .Select(r => r.AccCode.Replace("\u202A", "").Replace("\u202B", "") + " " + string.Join(" ", r.FirstDebit, r.FirstCredit, r.Debit, r.Credit, r.RemDebit, r.RemCredit)));
+            .Select(r => r.AccCode.Replace("\u202A", "").Replace("\u202B", "") + " " + string.Join(" ", new[] { r.FirstDebit, r.FirstCredit, r.Debit, r.Credit, r.RemDebit, r.RemCredit }.Select(d => d.ToString("G29")))));
 
         static string[] Texts(params Label[] labels) => labels.Select(l => l.Text).ToArray();
 
@@ -141,6 +141,43 @@ namespace AccWin.Tests
             SharedData.AppConfig.DefDocument.ShowCostCenter = false;
             Assert.Equal("1 0 0 2000 500 1500 0; 2 0 0 0 1500 0 1500", Rows(Open(p).dsMain));
             CloseAll();
+        }
+
+        // Job 15, the undelivered orders: ticked, the buyer's total takes in the order's credit
+        // (6 x 1000 left) as its ledger does, and a seller with orders alone gets its row (5 x
+        // 700); unticked, or with the orders unticked in the list of kinds, they go.
+        [Fact]
+        public void UndeliveredOrders()
+        {
+            Setup();
+            Db.User(true, true, true);
+            var bank = SharedData.FindAccListRow("1", "02", "001", "", "دارایی", "بانک", "ملی", "");
+            var seller = SharedData.FindAccListRow("3", "01", "", "", "درآمد", "فروش", "", "");
+            var sold = Db.Exec(LedgerTests.Order, 11, new DateTime(2024, 4, 5), bank.TotalID, bank.ControlID, bank.DetailID1, 0, 0, 0, 10, 1000, 900, 0, 0, true, false);
+            Db.Exec("INSERT INTO AccSellFactorTrucks(FactorID, [Date], Weigh) VALUES(@p0, @p1, 4)", sold, new DateTime(2024, 4, 6));
+            Db.Exec(LedgerTests.Order, 12, new DateTime(2024, 4, 7), 0, 0, 0, seller.TotalID, seller.ControlID, 0, 5, 800, 700, 0, 0, true, false);
+            const string Without = "1 0 0 2000 500 1500 0; 2 0 0 0 1500 0 1500";
+            var f = Open(Panel(null, false));
+            Assert.Equal(Without, Rows(f.dsMain));
+            f.cbShowSellfactor.Checked = true;
+            Assert.Equal("1 0 0 2000 6500 0 4500; 2 0 0 0 1500 0 1500; 3 0 0 3500 0 3500 0", Rows(f.dsMain));
+            var lp = new LedgerPanel();
+            lp.Show(AccTypes.BookType.Total, null);
+            lp.acAccount.SetSelected("1");
+            lp.btnShow.PerformClick();
+            var ledger = Last<LedgerShow>();
+            ledger.cbShowSellfactor.IsChecked = true;
+            var row = f.dsMain.AccBalanceReport.First(r => r.AccCode == "1");
+            Assert.Equal(new[] { ledger.lblDebitSum.Value, ledger.lblCreditSum.Value }, new[] { row.Debit, row.Credit });
+            f.cbShowSellfactor.Checked = false;
+            Assert.Equal(Without, Rows(f.dsMain));
+            f.cbShowSellfactor.Checked = true;
+            f.btnShowSellfactor.PerformClick();
+            f.lvShowSellfactor.Items[18].Checked = false;
+            f.btnShowSellfactor.PerformClick();
+            Assert.Equal(Without, Rows(f.dsMain));
+            CloseAll();
+            lp.Dispose();
         }
 
         // Job 16: Enter on a row with children opens its sub-balance (the panel's type is the

@@ -125,18 +125,20 @@ namespace AccWin.Tests
             Close(f, p);
         }
 
+        /// <summary>An order: number, date, buyer's and seller's level IDs, request, sell and buy price and kind, ControlA, ControlB; its ID.</summary>
+        internal const string Order = "INSERT INTO AccSellFactor(Number, OrderDate, OrderTotalID, OrderControlID, OrderDetailID1, OrderDetailID2, BuyerTotalID, BuyerControlID, BuyerDetailID1, BuyerDetailID2, SellerTotalID, SellerControlID, SellerDetailID1, SellerDetailID2, Type, Request, RequestUnit, SellPrice, BuyPrice, SellType, SellTime, BuyType, BuyTime, ControlA, ControlB, BuyerRef, Destination, City, Address, MelliCode, Source) VALUES(@p0, @p1, 0, 0, 0, 0, @p2, @p3, @p4, 0, @p5, @p6, @p7, 0, 1, @p8, 1, @p9, @p10, @p11, 0, @p12, 0, @p13, @p14, 0, '', '', '', '', ''); SELECT ID FROM AccSellFactor WHERE ID = SCOPE_IDENTITY()";
+
         // The undelivered orders: the account as buyer (sell rows) or seller (buy rows), by the
         // kinds ticked, only for a user with POS access.
         [Fact]
         public void UndeliveredOrders()
         {
             var acc = Setup();
-            const string order = "INSERT INTO AccSellFactor(Number, OrderDate, OrderTotalID, OrderControlID, OrderDetailID1, OrderDetailID2, BuyerTotalID, BuyerControlID, BuyerDetailID1, BuyerDetailID2, SellerTotalID, SellerControlID, SellerDetailID1, SellerDetailID2, Type, Request, RequestUnit, SellPrice, BuyPrice, SellType, SellTime, BuyType, BuyTime, ControlA, ControlB, BuyerRef, Destination, City, Address, MelliCode, Source) VALUES(@p0, @p1, 0, 0, 0, 0, @p2, @p3, @p4, 0, @p5, @p6, @p7, 0, 1, @p8, 1, @p9, @p10, @p11, 0, @p12, 0, @p13, @p14, 0, '', '', '', '', ''); SELECT ID FROM AccSellFactor WHERE ID = SCOPE_IDENTITY()";
             // Sold to the account, 10 asked, 4 loaded: 6 x 1000 left; bought from it, 5 x 700; sold to someone else.
-            var sold = Db.Exec(order, 11, new DateTime(2024, 4, 5), acc.TotalID, acc.ControlID, acc.DetailID1, 0, 0, 0, 10, 1000, 900, 3, 0, true, false);
+            var sold = Db.Exec(Order, 11, new DateTime(2024, 4, 5), acc.TotalID, acc.ControlID, acc.DetailID1, 0, 0, 0, 10, 1000, 900, 3, 0, true, false);
             Db.Exec("INSERT INTO AccSellFactorTrucks(FactorID, [Date], Weigh) VALUES(@p0, @p1, 4)", sold, new DateTime(2024, 4, 6));
-            Db.Exec(order, 12, new DateTime(2024, 4, 7), 0, 0, 0, acc.TotalID, acc.ControlID, acc.DetailID1, 5, 800, 700, 0, 0, false, true);
-            Db.Exec(order, 13, new DateTime(2024, 4, 8), 9, 9, 9, 0, 0, 0, 1, 1, 1, 0, 0, true, false);
+            Db.Exec(Order, 12, new DateTime(2024, 4, 7), 0, 0, 0, acc.TotalID, acc.ControlID, acc.DetailID1, 5, 800, 700, 0, 0, false, true);
+            Db.Exec(Order, 13, new DateTime(2024, 4, 8), 9, 9, 9, 0, 0, 0, 1, 1, 1, 0, 0, true, false);
             Db.User(false, false, true);
             var p = Panel(true);
             var f = Open(p);

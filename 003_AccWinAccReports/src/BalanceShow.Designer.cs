@@ -153,7 +153,8 @@ namespace AccWin.AccReports
             Where += DetailFilter(Cmd, "ProjectID", SharedData.AppConfig.DefDocument.ShowProject, P.rbProjectRange.IsChecked, P.rbProjectDar.IsChecked, P.rbProjectNaDar.IsChecked, P.acProjectFrom, P.acProjectTo, SharedData.FindProjectIDs);
             var Table = dsMain.AccBalanceReport;
             Table.Clear();
-            var Children = ChartRows(IDs, Level, Keys);
+            // The chart is read only when all accounts, or their orders, are asked for.
+            var Children = P.cbShowAll.Checked || cbShowSellfactor.Checked ? ChartRows(IDs, Level, Keys) : new List<dsAccounts.AccListRow>();
             var Orders = OrderFigures(Children);
             var Listed = new HashSet<string>();
             foreach (DataRow F in ReadFigures(Cmd, KeyList, Where, P.rbByDate.IsChecked, P.rbByDocNo.IsChecked, P.txtDateFrom.DateValue, P.txtDateTo.DateValue, P.txtDocFrom.Value, P.txtDocTo.Value, P.cbInitial.Checked, P.cbPermanent.Checked, P.cbNote.Checked, P.cbTerminator.Checked).Rows)
@@ -194,10 +195,7 @@ namespace AccWin.AccReports
             string Filter = "1 = 1";
             for (int i = 0; i < 4; i++)
                 Filter += " AND " + LevelColumns[i] + (i < Level ? " = " + IDs[i] : i == Keys - 1 ? " > 0" : " = 0");
-            var Res = new List<dsAccounts.AccListRow>();
-            foreach (dsAccounts.AccListRow Row in SharedData.dsoAccounts.AccList.Select(Filter))
-                Res.Add(Row);
-            return Res;
+            return SharedData.dsoAccounts.AccList.Select(Filter).Cast<dsAccounts.AccListRow>().ToList();
         }
 
         /// <summary>

@@ -113,9 +113,9 @@ namespace DorraTia
 
             decimal Val;
 
-            // The 24 chars after "IR" must parse as a number. This parse happens before the
-            // substring reads below.
-            if (!decimal.TryParse(IBAN.Substring(2), out Val))
+            // The 24 chars after "IR" must be digits alone (no sign, point or separator). This
+            // parse happens before the substring reads below.
+            if (!decimal.TryParse(IBAN.Substring(2), System.Globalization.NumberStyles.None, System.Globalization.CultureInfo.InvariantCulture, out Val))
                 return Errors.InvalidChar;
 
             var bankcode = decimal.TryParse(IBAN.Substring(4, 3), out Val);

@@ -768,9 +768,9 @@ namespace DorraTia
                 {
                     case 0:
                         UnionText = UnionText + curChar;
-                        // 3 marks mode-0 text that comes right after a left-to-right run, so a
-                        // following run absorbs it.
-                        if (lastMode != 2) lastMode = 0;
+                        // 3 marks mode-0 text (one char or more) that comes right after a
+                        // left-to-right run, so a following run absorbs it.
+                        if (lastMode != 2 && lastMode != 3) lastMode = 0;
                         else lastMode = 3;
                         break;
                     case 1:
@@ -1157,7 +1157,7 @@ namespace DorraTia
                 {
                     case 0:
                         UnionText = UnionText + curChar;
-                        if (lastMode != 2) lastMode = 0;
+                        if (lastMode != 2 && lastMode != 3) lastMode = 0;
                         else lastMode = 3;
                         break;
                     case 1:

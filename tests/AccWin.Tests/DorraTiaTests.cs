@@ -110,11 +110,14 @@ namespace AccWin.Tests
         static readonly System.Func<string, string>[] Variants = { azConvert.Dos2Win, azConvert.Dos2Win2, azConvert.Dos2Win3 };
 
         // Screen order beh, "12 34", sin. Dos2Win's space is right-to-left, so the two numbers swap; in the others a
-        // space between digits stays in the number. Brackets beside Persian letters are mirrored, beside digits kept.
+        // space between digits stays in the number, and so do two. Brackets beside Persian letters are mirrored, beside
+        // digits kept.
         [Theory]
         [InlineData(0, "\u0093 \u0081\u0082 \u0083\u0084 \u00A8", "\u0633 34 12 \u0628")]
         [InlineData(1, "\u0093 \u0081\u0082 \u0083\u0084 \u00A8", "\u0633 12 34 \u0628")]
         [InlineData(2, "\u0093 \u8100\u0082 \u0083\u0084 \u0630", "\u0633 12 34 \u0628")]
+        [InlineData(1, "\u0093 \u0081\u0082  \u0083\u0084 \u00A8", "\u0633 12  34 \u0628")]
+        [InlineData(2, "\u0093 \u8100\u0082  \u0083\u0084 \u0630", "\u0633 12  34 \u0628")]
         [InlineData(0, "(\u00A4\u0092)", "(\u0628\u0631)")]
         [InlineData(1, "(\u00A4\u0092)", "(\u0628\u200C\u0631)")]
         [InlineData(2, "(\u062C\u0652)", "(\u0628\u200C\u0631)")]

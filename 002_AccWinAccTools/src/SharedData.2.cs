@@ -93,17 +93,19 @@ namespace AccWin.AccTools
                 {
                     row = dsTemp.AccList.AddAccListRow(TotalID, ControlID, DetailID1, DetailID2, string.Empty, string.Empty, decimal.Zero, decimal.Zero, decimal.Zero, decimal.Zero, decimal.Zero, decimal.Zero, decimal.Zero, decimal.Zero, string.Empty, string.Empty, 0, false, 0, 0, false, 0, string.Empty, string.Empty, decimal.Zero, decimal.Zero, decimal.Zero, decimal.Zero, 0, 0L);
                 }
-                // The title comes from the deepest level whose ID is set. If that level's row is
-                // missing, the result is null, even when a higher level exists.
+                // The title and code come from the deepest level whose ID is set. If that level's
+                // row is missing, the placeholder is removed and the result is null, even when a
+                // higher level exists.
                 if (DetailID2 > 0L)
                 {
                     dsAccounts.AccDetailRow accDetailRow = dsoAccounts.AccDetail.FindByID(DetailID2);
                     if (accDetailRow is not null)
                     {
-                        // Only the title is copied at this level, so Code stays empty.
                         row.Title = accDetailRow.Title;
+                        row.Code = accDetailRow.Code;
                         return row;
                     }
+                    dsTemp.AccList.RemoveAccListRow(row);
                     return null;
                 }
                 else if (DetailID1 > 0L)
@@ -115,6 +117,7 @@ namespace AccWin.AccTools
                         row.Code = accDetailRow.Code;
                         return row;
                     }
+                    dsTemp.AccList.RemoveAccListRow(row);
                     return null;
                 }
                 else if (ControlID > 0L)
@@ -126,6 +129,7 @@ namespace AccWin.AccTools
                         row.Code = accControlRow.Code;
                         return row;
                     }
+                    dsTemp.AccList.RemoveAccListRow(row);
                     return null;
                 }
                 else if (TotalID > 0L)
@@ -137,6 +141,7 @@ namespace AccWin.AccTools
                         row.Code = accTotalRow.Code;
                         return row;
                     }
+                    dsTemp.AccList.RemoveAccListRow(row);
                     return null;
                 }
                 return null;
@@ -395,6 +400,12 @@ namespace AccWin.AccTools
             }
         }
 
+        /// <summary>A text as a quoted value of a DataTable filter: each apostrophe doubled.</summary>
+        static string FilterText(string Text) => Text.Replace("'", "''");
+
+        /// <summary>A trimmed text as a literal part of a LIKE pattern: wildcards and brackets in brackets.</summary>
+        static string LikeText(string Text) => FilterText(System.Text.RegularExpressions.Regex.Replace(Text.Trim(), @"[\[\]*%]", "[$0]"));
+
         /// <summary>
         /// Finds an account by the codes and titles of its levels, creating any missing level and
         /// its link to the parent level. New rows are saved through the data adapters and added to
@@ -432,7 +443,7 @@ namespace AccWin.AccTools
                 // digits reversed by Language.ReversNumFromStandardText.
                 if (Totals.Length <= 0 && TitleTotal.Length > 0)
                 {
-                    Totals = (dsAccounts.AccTotalRow[])dsoAccounts.AccTotal.Select(string.Format("Title='{0}' OR TitleNoSpace='{1}' OR TitleNoSpace='{2}'", TitleTotal, Language.RemoveSpace(TitleTotal), Language.ReversNumFromStandardText(Language.RemoveSpace(TitleTotal))));
+                    Totals = (dsAccounts.AccTotalRow[])dsoAccounts.AccTotal.Select(string.Format("Title='{0}' OR TitleNoSpace='{1}' OR TitleNoSpace='{2}'", FilterText(TitleTotal), FilterText(Language.RemoveSpace(TitleTotal)), FilterText(Language.ReversNumFromStandardText(Language.RemoveSpace(TitleTotal)))));
                 }
                 // A new total is created only when it has a title. With no code match and an empty
                 // title, the result is null.
@@ -448,11 +459,10 @@ namespace AccWin.AccTools
                 if (CodeControl.Length > 0)
                 {
                     selectExpression = string.Format("Code='{0}'", CodeControl);
-                    // AND binds tighter than OR here, so the filter reads (Code AND Title) OR
-                    // TitleNoSpace OR TitleNoSpace. A control with a matching spaceless title is
-                    // found whatever its code.
+                    // The title check is in parentheses, so a control is matched by its code and
+                    // its title together.
                     if (TitleControl.Length > 0)
-                        selectExpression += string.Format(" AND Title = '{0}' OR TitleNoSpace='{1}' OR TitleNoSpace='{2}'", TitleControl, Language.RemoveSpace(TitleControl), Language.ReversNumFromStandardText(Language.RemoveSpace(TitleControl)));
+                        selectExpression += string.Format(" AND (Title = '{0}' OR TitleNoSpace='{1}' OR TitleNoSpace='{2}')", FilterText(TitleControl), FilterText(Language.RemoveSpace(TitleControl)), FilterText(Language.ReversNumFromStandardText(Language.RemoveSpace(TitleControl))));
                     Controls = (dsAccounts.AccControlRow[])dsoAccounts.AccControl.Select(selectExpression);
                     if (Controls.Length < 1)
                     {
@@ -461,15 +471,15 @@ namespace AccWin.AccTools
                         // variant with this code, counting down from the number of variants plus
                         // one.
                         if (!TitleControl.Contains("*"))
-                            Controls = (dsAccounts.AccControlRow[])dsoAccounts.AccControl.Select("Title Like '" + TitleControl + " X%'");
+                            Controls = (dsAccounts.AccControlRow[])dsoAccounts.AccControl.Select("Title Like '" + FilterText(TitleControl) + " X%'");
                         if (Controls.Length > 0)
                         {
                             int i = Controls.Length + 1;
-                            Controls = (dsAccounts.AccControlRow[])dsoAccounts.AccControl.Select("Code='" + CodeControl + "' AND Title = '" + TitleControl + " X" + i + "'");
+                            Controls = (dsAccounts.AccControlRow[])dsoAccounts.AccControl.Select("Code='" + CodeControl + "' AND Title = '" + FilterText(TitleControl) + " X" + i + "'");
                             while ((Controls.Length <= 0) & (i > 0))
                             {
                                 i -= 1;
-                                Controls = (dsAccounts.AccControlRow[])dsoAccounts.AccControl.Select("Code='" + CodeControl + "' AND Title = '" + TitleControl + " X" + i + "'");
+                                Controls = (dsAccounts.AccControlRow[])dsoAccounts.AccControl.Select("Code='" + CodeControl + "' AND Title = '" + FilterText(TitleControl) + " X" + i + "'");
                             }
                         }
                     }
@@ -479,12 +489,12 @@ namespace AccWin.AccTools
                     // is named "Cash X2".
                     if (Controls.Length <= 0)
                     {
-                        Controls = (dsAccounts.AccControlRow[])dsoAccounts.AccControl.Select("Title='" + TitleControl + "'");
+                        Controls = (dsAccounts.AccControlRow[])dsoAccounts.AccControl.Select("Title='" + FilterText(TitleControl) + "'");
                         int j = 0;
                         while (Controls.Length > 0)
                         {
                             j += 1;
-                            Controls = (dsAccounts.AccControlRow[])dsoAccounts.AccControl.Select("Title='" + TitleControl + " X" + j + "'");
+                            Controls = (dsAccounts.AccControlRow[])dsoAccounts.AccControl.Select("Title='" + FilterText(TitleControl) + " X" + j + "'");
                         }
                         if (j > 0)
                             TitleControl = TitleControl + " X" + j;
@@ -521,25 +531,25 @@ namespace AccWin.AccTools
                             // is unique. The chosen control is then linked to the total.
                             Controls = (dsAccounts.AccControlRow[])dsoAccounts.AccControl.Select(selectExpression);
                             if (Controls.Length == 0)
-                                Controls = (dsAccounts.AccControlRow[])dsoAccounts.AccControl.Select("Code='" + CodeControl + "' AND Title = '" + TitleControl + " 1X'");
+                                Controls = (dsAccounts.AccControlRow[])dsoAccounts.AccControl.Select("Code='" + CodeControl + "' AND Title = '" + FilterText(TitleControl) + " 1X'");
                             if (Controls.Length == 0)
-                                Controls = (dsAccounts.AccControlRow[])dsoAccounts.AccControl.Select("Code='" + CodeControl + "' AND Title = '" + TitleControl + " 2X'");
+                                Controls = (dsAccounts.AccControlRow[])dsoAccounts.AccControl.Select("Code='" + CodeControl + "' AND Title = '" + FilterText(TitleControl) + " 2X'");
                             if (Controls.Length == 0)
-                                Controls = (dsAccounts.AccControlRow[])dsoAccounts.AccControl.Select("Code='" + CodeControl + "' AND Title = '" + TitleControl + " 3X'");
+                                Controls = (dsAccounts.AccControlRow[])dsoAccounts.AccControl.Select("Code='" + CodeControl + "' AND Title = '" + FilterText(TitleControl) + " 3X'");
                             if (Controls.Length == 0)
-                                Controls = (dsAccounts.AccControlRow[])dsoAccounts.AccControl.Select("Code='" + CodeControl + "' AND Title = '" + TitleControl + " 4X'");
+                                Controls = (dsAccounts.AccControlRow[])dsoAccounts.AccControl.Select("Code='" + CodeControl + "' AND Title = '" + FilterText(TitleControl) + " 4X'");
                             if (Controls.Length == 0)
-                                Controls = (dsAccounts.AccControlRow[])dsoAccounts.AccControl.Select("Code='" + CodeControl + "' AND Title = '" + TitleControl + " 5X'");
+                                Controls = (dsAccounts.AccControlRow[])dsoAccounts.AccControl.Select("Code='" + CodeControl + "' AND Title = '" + FilterText(TitleControl) + " 5X'");
 
                             if (Controls.Length > 0)
                                 newAccControlRow = Controls[0];
                             else
                             {
-                                Controls = (dsAccounts.AccControlRow[])dsoAccounts.AccControl.Select("Title='" + TitleControl + "'");
+                                Controls = (dsAccounts.AccControlRow[])dsoAccounts.AccControl.Select("Title='" + FilterText(TitleControl) + "'");
                                 while (Controls.Length > 0)
                                 {
                                     TitleControl += "X";
-                                    Controls = (dsAccounts.AccControlRow[])dsoAccounts.AccControl.Select("Title='" + TitleControl + "'");
+                                    Controls = (dsAccounts.AccControlRow[])dsoAccounts.AccControl.Select("Title='" + FilterText(TitleControl) + "'");
                                 }
                                 newAccControlRow = dsoAccounts.AccControl.AddAccControlRow(CodeControl, TitleControl, -1, 0, "", 0L, 0L, DateAndTime.Now, PublicValues.CurUser.ID, true, "", Language.RemoveSpace(TitleControl));
                             }
@@ -556,7 +566,7 @@ namespace AccWin.AccTools
                 {
                     selectExpression = string.Format("Code='{0}'", CodeDetail1);
                     if (TitleDetail1.Length > 0)
-                        selectExpression += string.Format(" AND (Title = '{0}' OR TitleNoSpace='{1}' OR TitleNoSpace='{2}')", TitleDetail1, Language.RemoveSpace(TitleDetail1), Language.ReversNumFromStandardText(Language.RemoveSpace(TitleDetail1)));
+                        selectExpression += string.Format(" AND (Title = '{0}' OR TitleNoSpace='{1}' OR TitleNoSpace='{2}')", FilterText(TitleDetail1), FilterText(Language.RemoveSpace(TitleDetail1)), FilterText(Language.ReversNumFromStandardText(Language.RemoveSpace(TitleDetail1))));
                     Details1 = (dsAccounts.AccDetailRow[])dsoAccounts.AccDetail.Select(selectExpression);
                     if (Details1.Length <= 0)
                     {
@@ -603,7 +613,7 @@ namespace AccWin.AccTools
                 {
                     selectExpression = string.Format("Code='{0}'", CodeDetail2);
                     if (TitleDetail2.Length > 0)
-                        selectExpression += string.Format(" AND (Title = '{0}' OR TitleNoSpace='{1}' OR TitleNoSpace='{2}')", TitleDetail2, Language.RemoveSpace(TitleDetail2), Language.ReversNumFromStandardText(Language.RemoveSpace(TitleDetail2)));
+                        selectExpression += string.Format(" AND (Title = '{0}' OR TitleNoSpace='{1}' OR TitleNoSpace='{2}')", FilterText(TitleDetail2), FilterText(Language.RemoveSpace(TitleDetail2)), FilterText(Language.ReversNumFromStandardText(Language.RemoveSpace(TitleDetail2))));
                     Details2 = (dsAccounts.AccDetailRow[])dsoAccounts.AccDetail.Select(selectExpression);
                     if (Details2.Length <= 0)
                     {
@@ -737,7 +747,7 @@ namespace AccWin.AccTools
             }
             if (StartCode.Trim().Length > 0)
             {
-                filterExpression = $"Code Like '{StartCode.Trim()}%'";
+                filterExpression = $"Code Like '{LikeText(StartCode)}%'";
             }
             if (StartCode.Trim().Length > 0 && EndCode.Trim().Length > 0)
             {
@@ -745,7 +755,7 @@ namespace AccWin.AccTools
             }
             if (EndCode.Trim().Length > 0)
             {
-                filterExpression += $"Code like '%{EndCode.Trim()}'";
+                filterExpression += $"Code like '%{LikeText(EndCode)}'";
             }
             dsAccounts.AccListRow[] rows = (dsAccounts.AccListRow[])dsoAccounts.AccList.Select(filterExpression);
             if (rows.Length > 0)

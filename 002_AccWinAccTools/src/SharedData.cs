@@ -143,9 +143,10 @@ namespace AccWin.AccTools
 
         public static string CurDBServer = "(local)";
 
-        public static string CurDBUser = "sa";
+        // The SQL login comes from the program's settings (appSettings DBUser and DBPass).
+        public static string CurDBUser = System.Configuration.ConfigurationManager.AppSettings["DBUser"] ?? string.Empty;
 
-        public static string CurDBPass = 1.ToString();
+        public static string CurDBPass = System.Configuration.ConfigurationManager.AppSettings["DBPass"] ?? string.Empty;
 
         public static string CurDBFilename = string.Empty;
 
@@ -706,7 +707,7 @@ namespace AccWin.AccTools
             // Spaces are removed from the title before it is compared with TitleNoSpace, so "A B"
             // and "AB" match the same account.
             var FilListRows = (AccWinData.dsAccounts.AccListRow[])SharedData.dsoAccounts.AccList.Select(
-                "TitleNoSpace='" + Language.RemoveSpace(Title) + "'", "Title", DataViewRowState.CurrentRows);
+                "TitleNoSpace='" + FilterText(Language.RemoveSpace(Title)) + "'", "Title", DataViewRowState.CurrentRows);
             if (FilListRows.Length > 0)
             {
                 if (FilListRows.Length > 1)
@@ -776,7 +777,7 @@ namespace AccWin.AccTools
             // setting, and compared without its spaces with TitleNoSpace.
             Title = Language.StandardText(Title, false, SharedData.AppConfig.Global.ChangeDigitShapes);
             // As with codes, a title that fits more than one cost center returns 0.
-            var rows = (AccWinData.dsAccounts.AccDetailRow[])SharedData.dsoAccounts.AccDetail.Select("TitleNoSpace='" + Language.RemoveSpace(Title) + "' AND Type=21");
+            var rows = (AccWinData.dsAccounts.AccDetailRow[])SharedData.dsoAccounts.AccDetail.Select("TitleNoSpace='" + FilterText(Language.RemoveSpace(Title)) + "' AND Type=21");
             if (rows.Length == 1)
             {
                 return rows[0].ID;
@@ -864,7 +865,7 @@ namespace AccWin.AccTools
             // The standardized title is compared without its spaces with TitleNoSpace, and only
             // one match counts.
             Title = Language.StandardText(Title);
-            var rows = (AccWinData.dsAccounts.AccDetailRow[])SharedData.dsoAccounts.AccDetail.Select("TitleNoSpace='" + Language.RemoveSpace(Title) + "' AND Type=22");
+            var rows = (AccWinData.dsAccounts.AccDetailRow[])SharedData.dsoAccounts.AccDetail.Select("TitleNoSpace='" + FilterText(Language.RemoveSpace(Title)) + "' AND Type=22");
             if (rows.Length == 1)
             {
                 return rows[0].ID;

@@ -147,14 +147,14 @@ namespace AccWin.Tests
         }
 
         // Lower levels are zero, not open. Outside AccList (unlinked 05 آزاد: AccControl 2, AccDetail 3): SearchDB
-        // gives the deepest level's row (second detail: title only) or null; ForShow a masked row; else null.
+        // gives the deepest level's row (its code and title) or null; ForShow a masked row; else null.
         // AccList is not touched.
         [Theory]
         [InlineData(1, 0, 0, 0, false, false, "1", "دارایی")]
         [InlineData(0, 1, 0, 0, false, false, "1-01", "بانک")]
         [InlineData(1, 2, 0, 0, true, false, "05", "آزاد")]
         [InlineData(1, 1, 3, 0, true, false, "05", "آزاد")]
-        [InlineData(1, 1, 1, 3, true, false, "", "آزاد")]
+        [InlineData(1, 1, 1, 3, true, false, "05", "آزاد")]
         [InlineData(1, 1, 9, 0, true, true, null, null)]
         [InlineData(1, 1, 9, 0, false, true, "#####", "**********************")]
         [InlineData(1, 1, 9, 0, false, false, null, null)]
@@ -226,6 +226,10 @@ namespace AccWin.Tests
             long t = row.TotalID, c = row.ControlID, d = row.DetailID1;
             Db.Reload();
             Assert.Equal(Bidi("1-01-001"), SharedData.FindAccListRow(t, c, d, 0, false, false).Code);
+            // Titles with an apostrophe: created, then found again by them (the total by its title alone).
+            var q = SharedData.FindAccListRow("2", "02", "002", "", "O'Total", "O'Control", "O'Detail", "");
+            Assert.Equal("O'Detail", q.Title);
+            Assert.Same(q, SharedData.FindAccListRow("", "02", "002", "", "O'Total", "O'Control", "O'Detail", ""));
         }
 
         // Four new levels, each saved before its link (so links carry database IDs and the chart loads back); a second
@@ -251,11 +255,11 @@ namespace AccWin.Tests
             Assert.Empty(Shown.Texts);
         }
 
-        // Control 01 بانک under total 1 among controls "code|title|L linked, B no TitleNoSpace": a title match of any
-        // code is taken; a linked " X1" reused; an unlinked one leads to " 1X".." 5X", else to a title padded with X;
-        // no match takes the next free " X" number. The result is linked in the database.
+        // Control 01 بانک under total 1 among controls "code|title|L linked, B no TitleNoSpace": a title match of
+        // another code is not taken; a linked " X1" reused; an unlinked one leads to " 1X".." 5X", else to a title
+        // padded with X; no match takes the next free " X" number. The result is linked in the database.
         [Theory]
-        [InlineData("05|بانک|", "بانک", false, "1-05")]
+        [InlineData("05|بانک|", "بانک X1", true, "1-01")]
         [InlineData("02|بانک|B;02|بانک X1|", "بانک X2", true, "1-01")]
         [InlineData("01|بانک X1|L", "بانک X1", false, "1-01")]
         [InlineData("01|بانک X1|;01|بانک 3X|", "بانک 3X", false, "1-01")]

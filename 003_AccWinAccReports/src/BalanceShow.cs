@@ -260,10 +260,9 @@ namespace AccWin.AccReports
 				// regardless of keys, so the key tests must stay ahead of the ledger test below.
 				if (SharedData.AppConfig.DefDocument.ShowCostCenter && My.MyProject.Computer.Keyboard.ShiftKeyDown && My.MyProject.Computer.Keyboard.CtrlKeyDown || SharedData.AppConfig.DefDocument.ShowProject && My.MyProject.Computer.Keyboard.CtrlKeyDown || sender == btnCostCenter || sender == miShowCostCenter || sender == btnProject || sender == miShowProject)
 				{
-					// The flag here is false only when the sender is miShowCostCenter and
-					// Shift+Ctrl is not held. Keyboard input, a grid Enter and the project button
-					// or menu item all pass true.
-					var panel = new BalanceCostCenterPanel(My.MyProject.Computer.Keyboard.ShiftKeyDown && My.MyProject.Computer.Keyboard.CtrlKeyDown || sender == btnCostCenter || !(sender == miShowCostCenter));
+					// The flag is the view's below: true for the cost-center view (Shift+Ctrl, or
+					// either cost-center control), false for the project view.
+					var panel = new BalanceCostCenterPanel(My.MyProject.Computer.Keyboard.ShiftKeyDown && My.MyProject.Computer.Keyboard.CtrlKeyDown || sender == btnCostCenter || sender == miShowCostCenter);
 					var frmBalanceCostCenterShow = new BalanceCostCenterShow();
                     frmBalanceCostCenterShow.ShowDocument += frmBalanceShow_ShowDocument;
                     panel.acAccount.SetSelected(zSelectedAcc.AccCode);
@@ -285,8 +284,7 @@ namespace AccWin.AccReports
 					panel.cb6Col.Checked = form.cb6Col.Checked;
 					form = null;
 					// The first argument is true for the cost-center view (Shift+Ctrl, or either
-					// cost-center control) and false for the project view. It is computed
-					// separately from the panel flag above, so the two can differ.
+					// cost-center control) and false for the project view, as the panel's flag.
 					frmBalanceCostCenterShow.Show(My.MyProject.Computer.Keyboard.ShiftKeyDown && My.MyProject.Computer.Keyboard.CtrlKeyDown || sender == btnCostCenter || sender == miShowCostCenter, panel);
 				}
 				else if (Common.IsAccountLeaf(zSelectedAcc.AccCode) || My.MyProject.Computer.Keyboard.ShiftKeyDown || sender == btnShowLedger || sender == miShowLedger)

@@ -110,11 +110,11 @@ namespace AccWin.AccReports
 
                         // The amount is SellPrice times the remaining quantity and goes in the
                         // second amount position, with 0 in the first. With SellPrice 2 and 6500
-                        // left, the amount is 13000. This block alone passes 0 as the third
-                        // argument and 9990 where the other blocks pass 0.
+                        // left, the amount is 13000. Like the other blocks, it passes Number as
+                        // the third argument and 0 as the kind.
                         var docItem = dsMain.AccDocumentGoods.AddAccDocumentGoodsRow(viwAccSellFactorRow.ID,
-                            viwAccSellFactorRow.Number, 0L, viwAccSellFactorRow.OrderDate,
-                            9990, false, -1L, 0L, 0L, 0L, 0L, 0.0m,
+                            viwAccSellFactorRow.Number, viwAccSellFactorRow.Number, viwAccSellFactorRow.OrderDate,
+                            0, false, -1L, 0L, 0L, 0L, 0L, 0.0m,
                             viwAccSellFactorRow.SellPrice * (viwAccSellFactorRow.Request *
                                                              SharedData.AppConfig.Company.SellFactor.UnitMultiply -
                                                              viwAccSellFactorRow.TrucksWeight), sellDescription,
@@ -178,9 +178,8 @@ namespace AccWin.AccReports
                             "", (int)viwAccSellFactorRow.RequestUnit, viwAccSellFactorRow.OrderDate,
                             viwAccSellFactorRow.RequestUnit, "", DateAndTime.Now.Date, "", viwAccSellFactorRow.Source);
 
-                        // Unlike the ControlA block, this one passes Number as the third argument
-                        // and 0 where that block passed 9990. The amount position is the same:
-                        // SellPrice times the quantity left.
+                        // As in the ControlA block: Number as the third argument, 0 as the kind,
+                        // and SellPrice times the quantity left as the amount.
                         var docItem = dsMain.AccDocumentGoods.AddAccDocumentGoodsRow(viwAccSellFactorRow.ID,
                             viwAccSellFactorRow.Number, viwAccSellFactorRow.Number, viwAccSellFactorRow.OrderDate,
                             0, false, -1L, 0L, 0L, 0L, 0L, 0.0m,

@@ -394,14 +394,14 @@ namespace AccWin.AccReports
                     Num = ds.AccSellFactor[0].Number;
                 try
                 {
-                    // Deleted rows go first trucks, then order, then voucher header, then voucher
-                    // items, which is the reverse of the order used when saving.
+                    // Deleted rows go first trucks, then order, then voucher items, then voucher
+                    // header, which is the reverse of the order used when saving.
                     if (Deleted)
                     {
                         SharedData.daSellFactorTrucks.Update(ds.AccSellFactorTrucks);
                         SharedData.daSellFactor.Update(ds.AccSellFactor);
-                        SharedData.daDocHeader.Update(ds.AccDocHeader);
                         SharedData.daDocItem.Update(ds.AccDocItem);
+                        SharedData.daDocHeader.Update(ds.AccDocHeader);
                     }
                     else
                     {
@@ -486,7 +486,7 @@ namespace AccWin.AccReports
                             timeMessage.Show(AccToolsSettings.WaitMessageTime, "شماره " + Conversions.ToString(Num) + " وجود داشت." + Constants.vbCrLf + " شماره «<RED> " + Conversions.ToString(NewNum) + "</RED> » ایجاد گردید.");
                     }
                 }
-                catch (SqlException ex) when (ex.Number == -2)
+                catch (System.Data.DBConcurrencyException ex)
                 {
                     ProjectData.SetProjectError(ex);
                     Common.ReportErrors(ex);

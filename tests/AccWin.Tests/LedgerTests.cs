@@ -149,6 +149,7 @@ namespace AccWin.Tests
             f.cbShowSellfactor.IsChecked = true;
             var rows = f.dsMain.AccDocumentGoods.Skip(2).ToArray();
             Assert.Equal(new[] { 11L, 12L }, rows.Select(r => r.Number));
+            Assert.Equal(new[] { "11 0", "12 0" }, rows.Select(r => r.RefNumber + " " + r.DocType));
             Assert.Equal(new[] { 0m, 3500m }, rows.Select(r => r.Debit));
             Assert.Equal(new[] { 6000m, 0m }, rows.Select(r => r.Credit));
             Assert.Equal(new[] { Color.FromArgb(166, 215, 233).ToArgb(), Color.BurlyWood.ToArgb() }, rows.Select(r => r.BackColor));

@@ -42,7 +42,7 @@ namespace AccWin.Tests
             Directory.CreateDirectory(data);
             var psi = new ProcessStartInfo("dotnet", string.Format("\"{0}\" {1} \"{2}\" \"{3}\"",
                 Path.Combine(Root, "stubs/SqlServer/bin/Release/net10.0/SqlServerStandIn.dll"), Port, data,
-                Path.Combine(Root, "002_AccWinAccTools/Schema.sql")))
+                Path.Combine(Root, "AccWin.AccTools/Schema.sql")))
             { UseShellExecute = false, RedirectStandardOutput = true };
             Server = Process.Start(psi);
             Server.StandardOutput.ReadLine();

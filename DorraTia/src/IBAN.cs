@@ -118,7 +118,7 @@ namespace DorraTia
             if (!decimal.TryParse(IBAN.Substring(2), System.Globalization.NumberStyles.None, System.Globalization.CultureInfo.InvariantCulture, out Val))
                 return Errors.InvalidChar;
 
-            var bankcode = decimal.TryParse(IBAN.Substring(4, 3), out Val);
+            decimal.TryParse(IBAN.Substring(4, 3), out Val);
 
             // Chars 4..6 hold the bank code. Only 10..70 fits the Banks table, so anything else is
             // rejected before indexing.
@@ -131,7 +131,7 @@ namespace DorraTia
             // Moves the country and check digits to the end. "IR" is written as 18 and 27, per the
             // letter-to-number rule of ISO 13616. That gives 22 + 4 + 2 = 28 digits, which still
             // fit in decimal without rounding.
-            if (!decimal.TryParse((IBAN.Substring(4)) + "1827" + IBAN.Substring(2, 2), out Val))
+            if (!decimal.TryParse(IBAN.Substring(4) + "1827" + IBAN.Substring(2, 2), out Val))
                 return Errors.InvalidChar;
 
             // A correct IBAN leaves remainder 1 under mod 97.
@@ -165,7 +165,7 @@ namespace DorraTia
             if (!decimal.TryParse(IBAN.Substring(2), out Val))
                 return "شبا صحیح نیست";
 
-            var bankcode = decimal.TryParse(IBAN.Substring(4, 3), out Val);
+            decimal.TryParse(IBAN.Substring(4, 3), out Val);
 
             if (Val < 10 || Val > 70)
                 return "شبا صحیح نیست";
@@ -173,7 +173,7 @@ namespace DorraTia
             if (Banks[(int)Val - 10].Length < 4)
                 return "شبا صحیح نیست";
             // Read before Val is reused by the checksum parse below.
-            var ss = Banks[(int)Val - 10];
+            var Bank = Banks[(int)Val - 10];
 
             if (!decimal.TryParse(IBAN.Substring(4) + "1827" + IBAN.Substring(2, 2), out Val))
                 return "شبا صحیح نیست";
@@ -183,7 +183,7 @@ namespace DorraTia
                 return "شبا صحیح نیست";
             }
 
-            return ss;
+            return Bank;
         }
         #endregion
 
@@ -195,12 +195,12 @@ namespace DorraTia
         /// Left-pads with zeros up to n chars. Longer input is returned trimmed but not cut.
         /// Example: "12" with n 3 gives "012".
         /// </summary>
-        private static string AddZero(string Hoghoogh, int n)
+        private static string AddZero(string Text, int n)
         {
-            Hoghoogh = Hoghoogh.Trim();
-            while (Hoghoogh.Length < n)
-                Hoghoogh = "0" + Hoghoogh;
-            return Hoghoogh;
+            Text = Text.Trim();
+            while (Text.Length < n)
+                Text = "0" + Text;
+            return Text;
         }
 
         /// <summary>
@@ -284,10 +284,10 @@ namespace DorraTia
             if (IBAN.Length != 26)
                 return IBAN;
 
-            var NewiBAN = IBAN.Substring(8);
-            while (NewiBAN.StartsWith("0"))
-                NewiBAN = NewiBAN.Substring(1);
-            return NewiBAN;
+            var Account = IBAN.Substring(8);
+            while (Account.StartsWith("0"))
+                Account = Account.Substring(1);
+            return Account;
         }
         #endregion
     }

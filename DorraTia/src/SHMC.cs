@@ -23,10 +23,10 @@ namespace DorraTia
             // Only the check digit changes; the first ten digits are always kept as they are.
             for (int i = 0; i < 10; i++)
             {
-                var tmpMC = mc.Substring(0, 10) + i;
+                var Candidate = mc.Substring(0, 10) + i;
 
-                if (CheckSHM(ref tmpMC))
-                    return tmpMC;
+                if (CheckSHM(ref Candidate))
+                    return Candidate;
             }
 
             return mc;
@@ -43,10 +43,10 @@ namespace DorraTia
             if (SHM.Length != 11)
                 return false;
             {
-                long zzzi; ;
+                long Number;
                 // Rejects non-numeric text before the arithmetic below, which assumes every char
                 // is a digit.
-                if (!long.TryParse(SHM, out zzzi))
+                if (!long.TryParse(SHM, out Number))
                     return false;
             }
             if (SHM.Length == 10)
@@ -54,11 +54,10 @@ namespace DorraTia
 
             var Codes = SHM.ToCharArray();
             long j = 0;
-            // Adding 915 - 963 = -48 turns the chars '0'..'9' into the values 0..9.
+            // Subtracting '0' turns the chars '0'..'9' into the values 0..9.
             for (j = 0; j < Codes.Length; j++)
-                Codes[j] = (char)((long)Codes[j] + 915 - 963);
+                Codes[j] = (char)(Codes[j] - '0');
 
-            var c = Codes[1];
             // Each of the first nine values gets the tenth digit plus 2 added. At j = 9 the tenth
             // becomes itself twice plus 2. Example: with a tenth digit of 4, a first digit of 3
             // becomes 9 and the tenth becomes 10.
@@ -100,7 +99,7 @@ namespace DorraTia
 
             if (Ti >= 10)
                 Ti = 0;
-            if ((char)Codes[10] == (char)Ti)
+            if (Codes[10] == (char)Ti)
                 return true;
             return false;
         }

@@ -352,10 +352,10 @@ namespace DorraTia
                         // Brackets are mirrored when a char above 127 sits two places away,
                         // because the surrounding text is reversed. Without this swap, the
                         // brackets would face the wrong way after reordering.
-                        if (curChar == "(" && i < cName.Length - 2 && (int)cName[i + 2] > 127)
+                        if (curChar == "(" && i < cName.Length - 2 && cName[i + 2] > 127)
                             curChar = ")";
                         else
-                            if (curChar == ")" && i >= 2 && (int)cName[i - 2] > 127)
+                            if (curChar == ")" && i >= 2 && cName[i - 2] > 127)
                                 curChar = "(";
                             else
                                 curMode = 2;
@@ -753,10 +753,10 @@ namespace DorraTia
 
                     default:
                         curChar = cName[i].ToString();
-                        if (curChar == "(" && i < cName.Length - 2 && (int)cName[i + 2] > 127)
+                        if (curChar == "(" && i < cName.Length - 2 && cName[i + 2] > 127)
                             curChar = ")";
                         else
-                            if (curChar == ")" && i >= 2 && (int)cName[i - 2] > 127)
+                            if (curChar == ")" && i >= 2 && cName[i - 2] > 127)
                                 curChar = "(";
                             else
                                 curMode = 2;
@@ -1142,10 +1142,10 @@ namespace DorraTia
                         curChar = cName[i].ToString();
                         // The brackets are mirrored in the same way as in Dos2Win. A non-ASCII
                         // neighbour is judged by the decoded char value being above 127.
-                        if (curChar == "(" && i < cName.Length - 2 && (int)cName[i + 2] > 127)
+                        if (curChar == "(" && i < cName.Length - 2 && cName[i + 2] > 127)
                             curChar = ")";
                         else
-                            if (curChar == ")" && i >= 2 && (int)cName[i - 2] > 127)
+                            if (curChar == ")" && i >= 2 && cName[i - 2] > 127)
                                 curChar = "(";
                             else
                                 curMode = 2;

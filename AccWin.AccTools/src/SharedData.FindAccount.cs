@@ -28,7 +28,7 @@ namespace AccWin.AccTools
                 dsAccounts.AccListTempRow accListTempRow = dsTemp.AccListTemp.FindByTotalIDControlIDDetailID1DetailID2(TotalID, ControlID, DetailID1, DetailID2);
                 if (accListTempRow is not null)
                 {
-                    dsAccounts.AccListRow result = (dsoAccounts.AccList).FindByLocalID(accListTempRow.ID);
+                    dsAccounts.AccListRow result = dsoAccounts.AccList.FindByLocalID(accListTempRow.ID);
                     if (result is not null)
                     {
                         return result;
@@ -208,15 +208,15 @@ namespace AccWin.AccTools
             // gives null.
             if (TotalID > 0L)
             {
-                var row = dsSource.AccTotal.FindByID(TotalID);
-                var row1 = dsSource.AccControl.FindByID(ControlID);
-                var row2 = dsSource.AccDetail.FindByID(DetailID1);
-                var row3 = dsSource.AccDetail.FindByID(DetailID2);
+                var totalRow = dsSource.AccTotal.FindByID(TotalID);
+                var controlRow = dsSource.AccControl.FindByID(ControlID);
+                var detailRow1 = dsSource.AccDetail.FindByID(DetailID1);
+                var detailRow2 = dsSource.AccDetail.FindByID(DetailID2);
 
-                if (row is not null)
+                if (totalRow is not null)
                 {
-                    CodeTotal = row.Code;
-                    TitleTotal = row.Title;
+                    CodeTotal = totalRow.Code;
+                    TitleTotal = totalRow.Title;
                 }
                 else
                 {
@@ -226,10 +226,10 @@ namespace AccWin.AccTools
                 // A lower level with ID zero counts as absent and gets empty code and title. A
                 // positive ID that dsSource cannot resolve gives null, so a partial account is
                 // never created.
-                if (row1 is not null)
+                if (controlRow is not null)
                 {
-                    CodeControl = row1.Code;
-                    TitleControl = row1.Title;
+                    CodeControl = controlRow.Code;
+                    TitleControl = controlRow.Title;
                 }
                 else if (ControlID > 0L)
                 {
@@ -241,10 +241,10 @@ namespace AccWin.AccTools
                     TitleControl = "";
                 }
 
-                if (row2 is not null)
+                if (detailRow1 is not null)
                 {
-                    CodeDetail1 = row2.Code;
-                    TitleDetail1 = row2.Title;
+                    CodeDetail1 = detailRow1.Code;
+                    TitleDetail1 = detailRow1.Title;
                 }
                 else if (DetailID1 > 0L)
                 {
@@ -256,10 +256,10 @@ namespace AccWin.AccTools
                     TitleDetail1 = "";
                 }
 
-                if (row3 is not null)
+                if (detailRow2 is not null)
                 {
-                    CodeDetail2 = row3.Code;
-                    TitleDetail2 = row3.Title;
+                    CodeDetail2 = detailRow2.Code;
+                    TitleDetail2 = detailRow2.Title;
                 }
                 else if (DetailID2 > 0L)
                 {
@@ -517,13 +517,13 @@ namespace AccWin.AccTools
                         // the chosen total.
                         foreach (dsAccounts.AccControlRow row in Controls)
                         {
-                            if ((dsoAccounts.AccTotalControl.FindByTotalIDControlID(newAccTotalRow.ID, row.ID) is not null))
+                            if (dsoAccounts.AccTotalControl.FindByTotalIDControlID(newAccTotalRow.ID, row.ID) is not null)
                             {
                                 newAccControlRow = row;
                                 break;
                             }
                         }
-                        if ((newAccControlRow is null))
+                        if (newAccControlRow is null)
                         {
                             // When no linked control exists, the method re-runs the original
                             // filter, then tries the " 1X" to " 5X" title variants. As a last
@@ -585,7 +585,7 @@ namespace AccWin.AccTools
                     {
                         foreach (dsAccounts.AccDetailRow row in Details1)
                         {
-                            if ((dsoAccounts.AccControlDetail.FindByControlIDDetailID(newAccControlRow.ID, row.ID) is not null))
+                            if (dsoAccounts.AccControlDetail.FindByControlIDDetailID(newAccControlRow.ID, row.ID) is not null)
                             {
                                 newAccDetailRow = row;
                                 break;
@@ -593,7 +593,7 @@ namespace AccWin.AccTools
                         }
                         // If a detail matched but none is linked and the title is empty, nothing
                         // is created or linked. newAccDetailRow stays null.
-                        if ((newAccDetailRow is null) && TitleDetail1.Length > 0)
+                        if (newAccDetailRow is null && TitleDetail1.Length > 0)
                         {
                             Details1 = (dsAccounts.AccDetailRow[])dsoAccounts.AccDetail.Select(selectExpression);
                             if (Details1.Length > 0)
@@ -632,13 +632,13 @@ namespace AccWin.AccTools
                     {
                         foreach (dsAccounts.AccDetailRow row in Details2)
                         {
-                            if ((dsoAccounts.AccDetailDetail.FindByDetailID1DetailID2(newAccDetailRow.ID, row.ID) is not null))
+                            if (dsoAccounts.AccDetailDetail.FindByDetailID1DetailID2(newAccDetailRow.ID, row.ID) is not null)
                             {
                                 newAccDetailRow2 = row;
                                 break;
                             }
                         }
-                        if ((newAccDetailRow2 is null))
+                        if (newAccDetailRow2 is null)
                         {
                             // To reuse an unlinked detail as the second level, it must differ from
                             // the first-level detail and must not already be a parent in
@@ -648,16 +648,14 @@ namespace AccWin.AccTools
                             isNewDetailDetail = true;
                             if (Details2.Length > 0)
                             {
-                                int k = 0;
                                 foreach (dsAccounts.AccDetailRow row in Details2)
                                 {
                                     newAccDetailRow2 = row;
-                                    if (newAccDetailRow2.ID != newAccDetailRow.ID && (dsoAccounts.AccDetailDetail.Select($"DetailID1={Conversions.ToString(newAccDetailRow2.ID)}")).Length == 0)
+                                    if (newAccDetailRow2.ID != newAccDetailRow.ID && dsoAccounts.AccDetailDetail.Select($"DetailID1={newAccDetailRow2.ID}").Length == 0)
                                     {
                                         isNewDetailDetail = false;
                                         break;
                                     }
-                                    k += 1;
                                 }
                             }
                             if (isNewDetailDetail)

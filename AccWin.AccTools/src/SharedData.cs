@@ -232,11 +232,6 @@ namespace AccWin.AccTools
                         return;
                     // Control types are compared exactly, so subclasses of these controls receive
                     // nothing.
-                    if (Control.GetType() ==  typeof(Panel))
-                    {
-                        Panel parentPanel = (Panel)Control;
-                    }
-
                     if (Control.GetType() ==  typeof(DorraTia.UcSearchBox))
                     {
                         Box = ((DorraTia.UcSearchBox)Control).txtBox;

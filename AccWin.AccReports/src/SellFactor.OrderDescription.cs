@@ -1,7 +1,5 @@
 using System;
 using System.Windows.Forms;
-using Microsoft.VisualBasic;
-using Microsoft.VisualBasic.CompilerServices;
 
 namespace AccWin.AccReports
 {
@@ -15,65 +13,64 @@ namespace AccWin.AccReports
 		/// </summary>
 		public static string GenerateDocDescription(AccWinData.dsDoc.AccSellFactorRow OrderRow, int DescType)
 		{
-			string tempGenerateDocDescription = string.Empty;
+			string Desc = string.Empty;
 			
 			// Placeholders are wrapped by DorraTia.Language.StandardText before matching, so the
 			// template is assumed to hold them in that standardised form.
 			switch (DescType)
 			{
 				case 1: //Buy
-					tempGenerateDocDescription = AccTools.SharedData.AppConfig.Company.SellFactor.DescBuyMain;
+					Desc = AccTools.SharedData.AppConfig.Company.SellFactor.DescBuyMain;
 					break;
 				case 2: //Sell
-					tempGenerateDocDescription = AccTools.SharedData.AppConfig.Company.SellFactor.DescSellMain;
+					Desc = AccTools.SharedData.AppConfig.Company.SellFactor.DescSellMain;
 					break;
 				case 7: //Other Sells
-					tempGenerateDocDescription = AccTools.SharedData.AppConfig.Company.SellFactor.DescSellMain.Replace("فروش ", "سایر درآمدها ");
+					Desc = AccTools.SharedData.AppConfig.Company.SellFactor.DescSellMain.Replace("فروش ", "سایر درآمدها ");
 					break;
 				case 8: //KhadamatPorsant
-					tempGenerateDocDescription = AccTools.SharedData.AppConfig.Company.SellFactor.DescBuyMain;
+					Desc = AccTools.SharedData.AppConfig.Company.SellFactor.DescBuyMain;
 					break;
 				case 9: //KhadamatPorsant
-					tempGenerateDocDescription = AccTools.SharedData.AppConfig.Company.SellFactor.DescSellMain;
+					Desc = AccTools.SharedData.AppConfig.Company.SellFactor.DescSellMain;
 					break;
 
 				case 3: //Sood
-					tempGenerateDocDescription = AccTools.SharedData.AppConfig.Company.SellFactor.DescSoodMain;
+					Desc = AccTools.SharedData.AppConfig.Company.SellFactor.DescSoodMain;
 					break;
 				case 4: //Zian
-					tempGenerateDocDescription = AccTools.SharedData.AppConfig.Company.SellFactor.DescZianMain;
+					Desc = AccTools.SharedData.AppConfig.Company.SellFactor.DescZianMain;
 					break;
 				case 5: //Haml
-					tempGenerateDocDescription = AccTools.SharedData.AppConfig.Company.SellFactor.DescHaml;
+					Desc = AccTools.SharedData.AppConfig.Company.SellFactor.DescHaml;
 					break;
 				case 6: //Chapper
-					tempGenerateDocDescription = AccTools.SharedData.AppConfig.Company.SellFactor.DescChapper;
+					Desc = AccTools.SharedData.AppConfig.Company.SellFactor.DescChapper;
 					break;
 				case 10: //Avarez Buyer
-					tempGenerateDocDescription = AccTools.SharedData.AppConfig.Company.SellFactor.DescAvarezBuyer;
+					Desc = AccTools.SharedData.AppConfig.Company.SellFactor.DescAvarezBuyer;
 					break;
 				case 11: //Avarez Seller
-					tempGenerateDocDescription = AccTools.SharedData.AppConfig.Company.SellFactor.DescAvarezSeller;
+					Desc = AccTools.SharedData.AppConfig.Company.SellFactor.DescAvarezSeller;
 					break;
 			}
 
-			AccWinData.dsDoc.AccSellFactorRow Row = OrderRow;
 			string DateR = string.Empty;
 			string DateS = string.Empty;
 			// The order date is wrapped once here and shifted later only for the due date.
-			DorraTia.PersianDate odatr = new DorraTia.PersianDate(Row.OrderDate);
-			AccWinData.dsAccounts.AccListRow accListRow = AccTools.SharedData.FindAccListRow(Row.OrderTotalID, Row.OrderControlID, Row.OrderDetailID1, Row.OrderDetailID2,true,false);
+			DorraTia.PersianDate OrderTimeD = new DorraTia.PersianDate(OrderRow.OrderDate);
+			AccWinData.dsAccounts.AccListRow accListRow = AccTools.SharedData.FindAccListRow(OrderRow.OrderTotalID, OrderRow.OrderControlID, OrderRow.OrderDetailID1, OrderRow.OrderDetailID2,true,false);
 
 			string OrderType;
 			// A type with no SmallLists entry is shown as an "unknown" marker instead of failing.
-			AccWinData.dsApplication.SmallListsRow RowKoodak = AccTools.SharedData.dsoApp.SmallLists.FindByID(Row.Type);
-			if (RowKoodak == null)
+			AccWinData.dsApplication.SmallListsRow TypeRow = AccTools.SharedData.dsoApp.SmallLists.FindByID(OrderRow.Type);
+			if (TypeRow == null)
 			{
 				OrderType = "«نامشخص»";
 			}
 			else
 			{
-				OrderType = RowKoodak.Title;
+				OrderType = TypeRow.Title;
 			}
 			string NumFormat = AccTools.Common.NumberFormat(AccTools.SharedData.AppConfig.Company.SellFactor.OrderDecimals);
 
@@ -82,41 +79,41 @@ namespace AccWin.AccReports
 				// Replacement order matters because each step works on the text left by the one
 				// before. The shorter account name fills one order placeholder and the full title
 				// fills the other.
-				tempGenerateDocDescription = tempGenerateDocDescription.Replace(DorraTia.Language.StandardText("«سفارش»"), AccTools.Common.GetShortAccountName(accListRow.Title).Trim());
-				tempGenerateDocDescription = tempGenerateDocDescription.Replace(DorraTia.Language.StandardText("«سفارش-»"), accListRow.Title).Trim();
+				Desc = Desc.Replace(DorraTia.Language.StandardText("«سفارش»"), AccTools.Common.GetShortAccountName(accListRow.Title).Trim());
+				Desc = Desc.Replace(DorraTia.Language.StandardText("«سفارش-»"), accListRow.Title).Trim();
 			}
 
 			// The type appears in parentheses only when the setting allows it and the title is not
 			// blank. Otherwise its placeholder is removed.
-			if (AccTools.AccToolsSettings.AccSellFactorTypeVisable && Operators.CompareString(OrderType.Trim(), string.Empty, false) != 0)
+			if (AccTools.AccToolsSettings.AccSellFactorTypeVisable && OrderType.Trim() != string.Empty)
 			{
-				tempGenerateDocDescription = tempGenerateDocDescription.Replace(DorraTia.Language.StandardText("«نوع»"),string.Concat("(",OrderType.Trim(),")"));
+				Desc = Desc.Replace(DorraTia.Language.StandardText("«نوع»"),string.Concat("(",OrderType.Trim(),")"));
 			}
 			else
 			{
-				tempGenerateDocDescription = tempGenerateDocDescription.Replace(DorraTia.Language.StandardText("«نوع»"), string.Empty);
+				Desc = Desc.Replace(DorraTia.Language.StandardText("«نوع»"), string.Empty);
 			}
 
 			// Rounding uses ActualPrecision capped by OrderDecimals, then NumFormat formats the
 			// value, so amounts share one decimal setting.
-			tempGenerateDocDescription = tempGenerateDocDescription.Replace(DorraTia.Language.StandardText("«وزن»"), Math.Round(Row.Request, AccTools.Common.ActualPrecision(Row.Request, AccTools.SharedData.AppConfig.Company.SellFactor.OrderDecimals)).ToString(NumFormat));
+			Desc = Desc.Replace(DorraTia.Language.StandardText("«وزن»"), Math.Round(OrderRow.Request, AccTools.Common.ActualPrecision(OrderRow.Request, AccTools.SharedData.AppConfig.Company.SellFactor.OrderDecimals)).ToString(NumFormat));
 
 			// Both spellings of the unit placeholder are handled. A null unit clears them rather
 			// than reading the null column.
 			if (!OrderRow.IsRequestUnitNull())
 			{
-				tempGenerateDocDescription = tempGenerateDocDescription.Replace(DorraTia.Language.StandardText("«واحد حمل»"), AccTools.Common.GetUnitName(Row.RequestUnit)).Trim();
-				tempGenerateDocDescription = tempGenerateDocDescription.Replace(DorraTia.Language.StandardText("«واحدحمل»"), AccTools.Common.GetUnitName(Row.RequestUnit)).Trim();
+				Desc = Desc.Replace(DorraTia.Language.StandardText("«واحد حمل»"), AccTools.Common.GetUnitName(OrderRow.RequestUnit)).Trim();
+				Desc = Desc.Replace(DorraTia.Language.StandardText("«واحدحمل»"), AccTools.Common.GetUnitName(OrderRow.RequestUnit)).Trim();
 			}
 			else
 			{
-				tempGenerateDocDescription = tempGenerateDocDescription.Replace(DorraTia.Language.StandardText("«واحد حمل»"), string.Empty);
-				tempGenerateDocDescription = tempGenerateDocDescription.Replace(DorraTia.Language.StandardText("«واحدحمل»"), string.Empty);
+				Desc = Desc.Replace(DorraTia.Language.StandardText("«واحد حمل»"), string.Empty);
+				Desc = Desc.Replace(DorraTia.Language.StandardText("«واحدحمل»"), string.Empty);
 			}
 
 			// These placeholders have no source in an order row and are always removed, so they
 			// never reach the voucher as raw text.
-			tempGenerateDocDescription = tempGenerateDocDescription.Replace(DorraTia.Language.StandardText("«شماره خودرو»"), string.Empty);
+			Desc = Desc.Replace(DorraTia.Language.StandardText("«شماره خودرو»"), string.Empty);
 
 			decimal _SellPrice;
 			decimal _BuyPrice;
@@ -129,10 +126,10 @@ namespace AccWin.AccReports
 			// 0 and SellPrice = 150 gives _SellPrice = 150.
 			if (AccTools.SharedData.AppConfig.Company.SellFactor.PriceSwap)
 			{
-				_SellPrice = Row.SellPrice2;
-				_BuyPrice = Row.BuyPrice2;
-				_SellPrice2 = Row.SellPrice;
-				_BuyPrice2 = Row.BuyPrice;
+				_SellPrice = OrderRow.SellPrice2;
+				_BuyPrice = OrderRow.BuyPrice2;
+				_SellPrice2 = OrderRow.SellPrice;
+				_BuyPrice2 = OrderRow.BuyPrice;
 				if (_SellPrice == 0M)
 				{
 					_SellPrice = _SellPrice2;
@@ -144,10 +141,10 @@ namespace AccWin.AccReports
 			}
 			else
 			{
-				_SellPrice = Row.SellPrice;
-				_BuyPrice = Row.BuyPrice;
-				_SellPrice2 = Row.SellPrice2;
-				_BuyPrice2 = Row.BuyPrice2;
+				_SellPrice = OrderRow.SellPrice;
+				_BuyPrice = OrderRow.BuyPrice;
+				_SellPrice2 = OrderRow.SellPrice2;
+				_BuyPrice2 = OrderRow.BuyPrice2;
 			}
 
 
@@ -155,21 +152,21 @@ namespace AccWin.AccReports
 			// type prints the main prices. Profit and loss below always use the main prices.
 			if (DescType == 8 || DescType == 9)
 			{
-				tempGenerateDocDescription = tempGenerateDocDescription.Replace(DorraTia.Language.StandardText("«فی فروش»"), Math.Round(_SellPrice2, AccTools.Common.ActualPrecision(_SellPrice2, AccTools.SharedData.AppConfig.Company.SellFactor.OrderDecimals)).ToString(NumFormat));
-				tempGenerateDocDescription = tempGenerateDocDescription.Replace(DorraTia.Language.StandardText("«فی خرید»"), Math.Round(_BuyPrice2, AccTools.Common.ActualPrecision(_BuyPrice2, AccTools.SharedData.AppConfig.Company.SellFactor.OrderDecimals)).ToString(NumFormat));
+				Desc = Desc.Replace(DorraTia.Language.StandardText("«فی فروش»"), Math.Round(_SellPrice2, AccTools.Common.ActualPrecision(_SellPrice2, AccTools.SharedData.AppConfig.Company.SellFactor.OrderDecimals)).ToString(NumFormat));
+				Desc = Desc.Replace(DorraTia.Language.StandardText("«فی خرید»"), Math.Round(_BuyPrice2, AccTools.Common.ActualPrecision(_BuyPrice2, AccTools.SharedData.AppConfig.Company.SellFactor.OrderDecimals)).ToString(NumFormat));
 			}
 			else
 			{
-				tempGenerateDocDescription = tempGenerateDocDescription.Replace(DorraTia.Language.StandardText("«فی فروش»"), Math.Round(_SellPrice, AccTools.Common.ActualPrecision(_SellPrice, AccTools.SharedData.AppConfig.Company.SellFactor.OrderDecimals)).ToString(NumFormat));
-				tempGenerateDocDescription = tempGenerateDocDescription.Replace(DorraTia.Language.StandardText("«فی خرید»"), Math.Round(_BuyPrice, AccTools.Common.ActualPrecision(_BuyPrice, AccTools.SharedData.AppConfig.Company.SellFactor.OrderDecimals)).ToString(NumFormat));
+				Desc = Desc.Replace(DorraTia.Language.StandardText("«فی فروش»"), Math.Round(_SellPrice, AccTools.Common.ActualPrecision(_SellPrice, AccTools.SharedData.AppConfig.Company.SellFactor.OrderDecimals)).ToString(NumFormat));
+				Desc = Desc.Replace(DorraTia.Language.StandardText("«فی خرید»"), Math.Round(_BuyPrice, AccTools.Common.ActualPrecision(_BuyPrice, AccTools.SharedData.AppConfig.Company.SellFactor.OrderDecimals)).ToString(NumFormat));
 			}
 
 			// Profit is sell minus buy and loss is buy minus sell, so one of them is negative
 			// unless the prices are equal. Example: sell 120 and buy 100 give 20 and -20.
-			tempGenerateDocDescription = tempGenerateDocDescription.Replace(DorraTia.Language.StandardText("«سود»"), Math.Round(_SellPrice - _BuyPrice, AccTools.Common.ActualPrecision(_SellPrice - _BuyPrice, AccTools.SharedData.AppConfig.Company.SellFactor.OrderDecimals)).ToString(NumFormat));
-			tempGenerateDocDescription = tempGenerateDocDescription.Replace(DorraTia.Language.StandardText("«زیان»"), Math.Round(_BuyPrice - _SellPrice, AccTools.Common.ActualPrecision(_SellPrice - _BuyPrice, AccTools.SharedData.AppConfig.Company.SellFactor.OrderDecimals)).ToString(NumFormat));
-			tempGenerateDocDescription = tempGenerateDocDescription.Replace(DorraTia.Language.StandardText("«مدت فروش»"), GetSellFactorType(Row.SellType, Row.SellTime));
-			tempGenerateDocDescription = tempGenerateDocDescription.Replace(DorraTia.Language.StandardText("«مدت خرید»"), GetSellFactorType(Row.BuyType, Row.BuyTime));
+			Desc = Desc.Replace(DorraTia.Language.StandardText("«سود»"), Math.Round(_SellPrice - _BuyPrice, AccTools.Common.ActualPrecision(_SellPrice - _BuyPrice, AccTools.SharedData.AppConfig.Company.SellFactor.OrderDecimals)).ToString(NumFormat));
+			Desc = Desc.Replace(DorraTia.Language.StandardText("«زیان»"), Math.Round(_BuyPrice - _SellPrice, AccTools.Common.ActualPrecision(_SellPrice - _BuyPrice, AccTools.SharedData.AppConfig.Company.SellFactor.OrderDecimals)).ToString(NumFormat));
+			Desc = Desc.Replace(DorraTia.Language.StandardText("«مدت فروش»"), GetSellFactorType(OrderRow.SellType, OrderRow.SellTime));
+			Desc = Desc.Replace(DorraTia.Language.StandardText("«مدت خرید»"), GetSellFactorType(OrderRow.BuyType, OrderRow.BuyTime));
 
 			// Types 5 and 6 never show a due date. Type 1 takes its term from the buy side and
 			// every other type from the sell side. The date is shifted only when the term type is
@@ -182,44 +179,44 @@ namespace AccWin.AccReports
 			}
 			else if (DescType == 1)
 			{
-				if (AccTools.Extensions.Contains<int>(Row.BuyType, AccTools.PublicValues.TimeTypes))
+				if (AccTools.Extensions.Contains<int>(OrderRow.BuyType, AccTools.PublicValues.TimeTypes))
 				{
-					if (AccTools.Extensions.Contains<int>(Row.BuyType, AccTools.PublicValues.TimeTypesMonth))
+					if (AccTools.Extensions.Contains<int>(OrderRow.BuyType, AccTools.PublicValues.TimeTypesMonth))
 					{
-						odatr.Add("M", (int)Row.BuyTime);
+						OrderTimeD.Add("M", OrderRow.BuyTime);
 					}
-					else if (AccTools.Extensions.Contains<int>(Row.BuyType, AccTools.PublicValues.TimeTypesDays))
+					else if (AccTools.Extensions.Contains<int>(OrderRow.BuyType, AccTools.PublicValues.TimeTypesDays))
 					{
-						odatr.Add("D", (int)Row.BuyTime);
+						OrderTimeD.Add("D", OrderRow.BuyTime);
 					}
 
 					// The second flag is RevDate when ChangeDigitShapes is on and its negation
 					// otherwise, so the final digit-shape pass at the end does not undo the date
 					// order.
-					DateR = " سررسید " + odatr.get_Value(AccTools.SharedData.AppConfig.Company.TarikhShamsi, Conversions.ToBoolean(Interaction.IIf(AccTools.SharedData.AppConfig.Global.ChangeDigitShapes, AccTools.SharedData.AppConfig.Global.RevDate, !AccTools.SharedData.AppConfig.Global.RevDate)), (AccTools.SharedData.AppConfig.Company.TarikhBaGharn == false), "/");
-					DateS = " سررسید " + odatr.get_Value(AccTools.SharedData.AppConfig.Company.TarikhShamsi, Conversions.ToBoolean(Interaction.IIf(AccTools.SharedData.AppConfig.Global.ChangeDigitShapes, AccTools.SharedData.AppConfig.Global.RevDate, !AccTools.SharedData.AppConfig.Global.RevDate)), (AccTools.SharedData.AppConfig.Company.TarikhBaGharn == false), "/");
+					DateR = " سررسید " + OrderTimeD.get_Value(AccTools.SharedData.AppConfig.Company.TarikhShamsi, (AccTools.SharedData.AppConfig.Global.ChangeDigitShapes ? AccTools.SharedData.AppConfig.Global.RevDate : !AccTools.SharedData.AppConfig.Global.RevDate), (AccTools.SharedData.AppConfig.Company.TarikhBaGharn == false), "/");
+					DateS = " سررسید " + OrderTimeD.get_Value(AccTools.SharedData.AppConfig.Company.TarikhShamsi, (AccTools.SharedData.AppConfig.Global.ChangeDigitShapes ? AccTools.SharedData.AppConfig.Global.RevDate : !AccTools.SharedData.AppConfig.Global.RevDate), (AccTools.SharedData.AppConfig.Company.TarikhBaGharn == false), "/");
 				}
 			}
-			else if (AccTools.Extensions.Contains<int>(Row.SellType, AccTools.PublicValues.TimeTypes))
+			else if (AccTools.Extensions.Contains<int>(OrderRow.SellType, AccTools.PublicValues.TimeTypes))
 			{
-				if (AccTools.Extensions.Contains<int>(Row.SellType, AccTools.PublicValues.TimeTypesMonth))
+				if (AccTools.Extensions.Contains<int>(OrderRow.SellType, AccTools.PublicValues.TimeTypesMonth))
 				{
-					odatr.Add("M", (int)Row.SellTime);
+					OrderTimeD.Add("M", OrderRow.SellTime);
 				}
-				else if (AccTools.Extensions.Contains<int>(Row.SellType, AccTools.PublicValues.TimeTypesDays))
+				else if (AccTools.Extensions.Contains<int>(OrderRow.SellType, AccTools.PublicValues.TimeTypesDays))
 				{
-					odatr.Add("D", (int)Row.SellTime);
+					OrderTimeD.Add("D", OrderRow.SellTime);
 				}
 
-				DateR = " سررسید " + odatr.get_Value(AccTools.SharedData.AppConfig.Company.TarikhShamsi, Conversions.ToBoolean(Interaction.IIf(AccTools.SharedData.AppConfig.Global.ChangeDigitShapes, AccTools.SharedData.AppConfig.Global.RevDate, !AccTools.SharedData.AppConfig.Global.RevDate)), (AccTools.SharedData.AppConfig.Company.TarikhBaGharn == false), "/");
-				DateS = " سررسید " + odatr.get_Value(AccTools.SharedData.AppConfig.Company.TarikhShamsi, Conversions.ToBoolean(Interaction.IIf(AccTools.SharedData.AppConfig.Global.ChangeDigitShapes, AccTools.SharedData.AppConfig.Global.RevDate, !AccTools.SharedData.AppConfig.Global.RevDate)), (AccTools.SharedData.AppConfig.Company.TarikhBaGharn == false), "/");
+				DateR = " سررسید " + OrderTimeD.get_Value(AccTools.SharedData.AppConfig.Company.TarikhShamsi, (AccTools.SharedData.AppConfig.Global.ChangeDigitShapes ? AccTools.SharedData.AppConfig.Global.RevDate : !AccTools.SharedData.AppConfig.Global.RevDate), (AccTools.SharedData.AppConfig.Company.TarikhBaGharn == false), "/");
+				DateS = " سررسید " + OrderTimeD.get_Value(AccTools.SharedData.AppConfig.Company.TarikhShamsi, (AccTools.SharedData.AppConfig.Global.ChangeDigitShapes ? AccTools.SharedData.AppConfig.Global.RevDate : !AccTools.SharedData.AppConfig.Global.RevDate), (AccTools.SharedData.AppConfig.Company.TarikhBaGharn == false), "/");
 			}
 
-			tempGenerateDocDescription = tempGenerateDocDescription.Replace(DorraTia.Language.StandardText("«سررسید»"), DateR);
-			tempGenerateDocDescription = tempGenerateDocDescription.Replace(DorraTia.Language.StandardText("«سررسیدسفارش»"), DateS);
+			Desc = Desc.Replace(DorraTia.Language.StandardText("«سررسید»"), DateR);
+			Desc = Desc.Replace(DorraTia.Language.StandardText("«سررسیدسفارش»"), DateS);
 
-			tempGenerateDocDescription = tempGenerateDocDescription.Replace(DorraTia.Language.StandardText("«شماره سفارش»"), Row.Number.ToString());
-			string _Destination = Row.Destination.Trim();
+			Desc = Desc.Replace(DorraTia.Language.StandardText("«شماره سفارش»"), OrderRow.Number.ToString());
+			string _Destination = OrderRow.Destination.Trim();
 
 			// A destination beginning with "@ac" carries an account key as semicolon-separated
 			// fields; index 0 is the marker and indexes 1 to 4 are passed as the total, control
@@ -229,10 +226,10 @@ namespace AccWin.AccReports
 			{
 				// Digits are converted back from their standardised shape before splitting, so
 				// long.Parse sees digits it can read.
-				string[] ss = DorraTia.Language.ReversNumFromStandardText(_Destination).Split(';');
-				if (ss.Length >= 5)
+				string[] TokensStr = DorraTia.Language.ReversNumFromStandardText(_Destination).Split(';');
+				if (TokensStr.Length >= 5)
 				{
-					AccWinData.dsAccounts.AccListRow tempAccListRow = AccTools.SharedData.FindAccListRow(long.Parse(ss[1]), long.Parse(ss[2]), long.Parse(ss[3]), long.Parse(ss[4]),true,false);
+					AccWinData.dsAccounts.AccListRow tempAccListRow = AccTools.SharedData.FindAccListRow(long.Parse(TokensStr[1]), long.Parse(TokensStr[2]), long.Parse(TokensStr[3]), long.Parse(TokensStr[4]),true,false);
 					if (tempAccListRow != null)
 					{
 						_Destination = tempAccListRow.Title;
@@ -240,80 +237,78 @@ namespace AccWin.AccReports
 				}
 			}
 
-			tempGenerateDocDescription = tempGenerateDocDescription.Replace(DorraTia.Language.StandardText("«مقصد»"), _Destination);
+			Desc = Desc.Replace(DorraTia.Language.StandardText("«مقصد»"), _Destination);
 			// Both spellings of the receiver placeholder resolve to the destination.
-			tempGenerateDocDescription = tempGenerateDocDescription.Replace(DorraTia.Language.StandardText("«گیرنده»"), _Destination);
-			tempGenerateDocDescription = tempGenerateDocDescription.Replace(DorraTia.Language.StandardText("«گيرنده»"), _Destination);
+			Desc = Desc.Replace(DorraTia.Language.StandardText("«گیرنده»"), _Destination);
+			Desc = Desc.Replace(DorraTia.Language.StandardText("«گيرنده»"), _Destination);
 			// The row's own description is included only when AddDescriptionToDoc is set.
 			// Otherwise its placeholder is cleared.
-			if (Row.AddDescriptionToDoc)
+			if (OrderRow.AddDescriptionToDoc)
 			{
-				tempGenerateDocDescription = tempGenerateDocDescription.Replace(DorraTia.Language.StandardText("«توضیحات»"), Row.Description).Trim();
+				Desc = Desc.Replace(DorraTia.Language.StandardText("«توضیحات»"), OrderRow.Description).Trim();
 			}
 			else
 			{
-				tempGenerateDocDescription = tempGenerateDocDescription.Replace(DorraTia.Language.StandardText("«توضیحات»"), string.Empty);
+				Desc = Desc.Replace(DorraTia.Language.StandardText("«توضیحات»"), string.Empty);
 			}
 
-			tempGenerateDocDescription = tempGenerateDocDescription.Replace(DorraTia.Language.StandardText("«شهر»"), Row.City).Trim();
-			tempGenerateDocDescription = tempGenerateDocDescription.Replace(DorraTia.Language.StandardText("«آدرس»"), Row.Address).Trim();
-			tempGenerateDocDescription = tempGenerateDocDescription.Replace(DorraTia.Language.StandardText("«كد ملی»"), Row.MelliCode).Trim();
+			Desc = Desc.Replace(DorraTia.Language.StandardText("«شهر»"), OrderRow.City).Trim();
+			Desc = Desc.Replace(DorraTia.Language.StandardText("«آدرس»"), OrderRow.Address).Trim();
+			Desc = Desc.Replace(DorraTia.Language.StandardText("«كد ملی»"), OrderRow.MelliCode).Trim();
 
-			tempGenerateDocDescription = tempGenerateDocDescription.Replace(DorraTia.Language.StandardText("«هزینه حمل»"), string.Empty);
-			tempGenerateDocDescription = tempGenerateDocDescription.Replace(DorraTia.Language.StandardText("«هزینه چاپر»"), string.Empty);
-			tempGenerateDocDescription = tempGenerateDocDescription.Replace(DorraTia.Language.StandardText("«مقدار کیسه»"), string.Empty);
-			tempGenerateDocDescription = tempGenerateDocDescription.Replace(DorraTia.Language.StandardText("«بارنامه»"), string.Empty);
+			Desc = Desc.Replace(DorraTia.Language.StandardText("«هزینه حمل»"), string.Empty);
+			Desc = Desc.Replace(DorraTia.Language.StandardText("«هزینه چاپر»"), string.Empty);
+			Desc = Desc.Replace(DorraTia.Language.StandardText("«مقدار کیسه»"), string.Empty);
+			Desc = Desc.Replace(DorraTia.Language.StandardText("«بارنامه»"), string.Empty);
 
 			// The seller and the buyer are each looked up by their four-part account key. A
 			// missing account prints an "unknown" marker.
-			AccWinData.dsAccounts.AccListRow _VendorRow = AccTools.SharedData.FindAccListRow(Row.SellerTotalID, Row.SellerControlID, Row.SellerDetailID1, Row.SellerDetailID2,true,false);
-			string temptitle = string.Empty;
-			if (_VendorRow == null)
+			AccWinData.dsAccounts.AccListRow PartyRow = AccTools.SharedData.FindAccListRow(OrderRow.SellerTotalID, OrderRow.SellerControlID, OrderRow.SellerDetailID1, OrderRow.SellerDetailID2,true,false);
+			string PartyTitle = string.Empty;
+			if (PartyRow == null)
 			{
-				temptitle = "نامشخص";
+				PartyTitle = "نامشخص";
 			}
 			else
 			{
-				temptitle = _VendorRow.Title;
+				PartyTitle = PartyRow.Title;
 			}
 
-			tempGenerateDocDescription = tempGenerateDocDescription.Replace(DorraTia.Language.StandardText("«نام فروشنده»"), temptitle);
+			Desc = Desc.Replace(DorraTia.Language.StandardText("«نام فروشنده»"), PartyTitle);
 
-			_VendorRow = AccTools.SharedData.FindAccListRow(Row.BuyerTotalID, Row.BuyerControlID, Row.BuyerDetailID1, Row.BuyerDetailID2,true,false);
-			if (_VendorRow == null)
+			PartyRow = AccTools.SharedData.FindAccListRow(OrderRow.BuyerTotalID, OrderRow.BuyerControlID, OrderRow.BuyerDetailID1, OrderRow.BuyerDetailID2,true,false);
+			if (PartyRow == null)
 			{
-				temptitle = "نامشخص";
+				PartyTitle = "نامشخص";
 			}
 			else
 			{
-				temptitle = _VendorRow.Title;
+				PartyTitle = PartyRow.Title;
 			}
 
-			tempGenerateDocDescription = tempGenerateDocDescription.Replace(DorraTia.Language.StandardText("«نام خریدار»"), temptitle);
+			Desc = Desc.Replace(DorraTia.Language.StandardText("«نام خریدار»"), PartyTitle);
 
-			tempGenerateDocDescription = tempGenerateDocDescription.Replace(DorraTia.Language.StandardText("«پیگیری»"), Row.BPeygiri);
+			Desc = Desc.Replace(DorraTia.Language.StandardText("«پیگیری»"), OrderRow.BPeygiri);
 			// The "#" format drops any fractional part, so a request of 12.6 is written as 13.
-			tempGenerateDocDescription = tempGenerateDocDescription.Replace(DorraTia.Language.StandardText("«درخواست»"), Row.Request.ToString("#"));
-			tempGenerateDocDescription = tempGenerateDocDescription.Replace(DorraTia.Language.StandardText("«نام راننده»"), string.Empty);
-			tempGenerateDocDescription = tempGenerateDocDescription.Replace(DorraTia.Language.StandardText("«تلفن راننده»"), string.Empty);
-			tempGenerateDocDescription = tempGenerateDocDescription.Replace(DorraTia.Language.StandardText("«واحد»"), Row.IsRequestUnitNull() ? string.Empty : AccTools.Common.GetUnitName(Row.RequestUnit));
-			tempGenerateDocDescription = tempGenerateDocDescription.Replace(DorraTia.Language.StandardText("«تاريخ»"), DorraTia.PersianDate.GeorgianToPersian(Row.OrderDate, (AccTools.SharedData.AppConfig.Company.TarikhShamsi == false), (AccTools.SharedData.AppConfig.Company.TarikhBaGharn == false), "/"));
-			tempGenerateDocDescription = tempGenerateDocDescription.Replace(DorraTia.Language.StandardText("«تاريخ سفارش»"), DorraTia.PersianDate.GeorgianToPersian(Row.OrderDate, (AccTools.SharedData.AppConfig.Company.TarikhShamsi == false), (AccTools.SharedData.AppConfig.Company.TarikhBaGharn == false), "/")); tempGenerateDocDescription = tempGenerateDocDescription.Replace(DorraTia.Language.StandardText("«شماره سفارش»"), Row.Number.ToString());
-			tempGenerateDocDescription = tempGenerateDocDescription.Replace(DorraTia.Language.StandardText("«سریال»"), string.Empty);
-			tempGenerateDocDescription = tempGenerateDocDescription.Replace(DorraTia.Language.StandardText("«تاریخ حمل»"), string.Empty);
-			tempGenerateDocDescription = tempGenerateDocDescription.Replace(DorraTia.Language.StandardText("«پته»"), string.Empty);
+			Desc = Desc.Replace(DorraTia.Language.StandardText("«درخواست»"), OrderRow.Request.ToString("#"));
+			Desc = Desc.Replace(DorraTia.Language.StandardText("«نام راننده»"), string.Empty);
+			Desc = Desc.Replace(DorraTia.Language.StandardText("«تلفن راننده»"), string.Empty);
+			Desc = Desc.Replace(DorraTia.Language.StandardText("«واحد»"), OrderRow.IsRequestUnitNull() ? string.Empty : AccTools.Common.GetUnitName(OrderRow.RequestUnit));
+			Desc = Desc.Replace(DorraTia.Language.StandardText("«تاريخ»"), DorraTia.PersianDate.GeorgianToPersian(OrderRow.OrderDate, (AccTools.SharedData.AppConfig.Company.TarikhShamsi == false), (AccTools.SharedData.AppConfig.Company.TarikhBaGharn == false), "/"));
+			Desc = Desc.Replace(DorraTia.Language.StandardText("«تاريخ سفارش»"), DorraTia.PersianDate.GeorgianToPersian(OrderRow.OrderDate, (AccTools.SharedData.AppConfig.Company.TarikhShamsi == false), (AccTools.SharedData.AppConfig.Company.TarikhBaGharn == false), "/")); Desc = Desc.Replace(DorraTia.Language.StandardText("«شماره سفارش»"), OrderRow.Number.ToString());
+			Desc = Desc.Replace(DorraTia.Language.StandardText("«سریال»"), string.Empty);
+			Desc = Desc.Replace(DorraTia.Language.StandardText("«تاریخ حمل»"), string.Empty);
+			Desc = Desc.Replace(DorraTia.Language.StandardText("«پته»"), string.Empty);
 
 			// Both spellings of the source placeholder are filled with Source.
-			tempGenerateDocDescription = tempGenerateDocDescription.Replace(DorraTia.Language.StandardText("«مبدا»"), Row.Source);
-			tempGenerateDocDescription = tempGenerateDocDescription.Replace(DorraTia.Language.StandardText("«مبداء»"), Row.Source);
-
-			Row = null;
+			Desc = Desc.Replace(DorraTia.Language.StandardText("«مبدا»"), OrderRow.Source);
+			Desc = Desc.Replace(DorraTia.Language.StandardText("«مبداء»"), OrderRow.Source);
 
 			// Description Length = 2000 Chars
-			int _DocDescriptionLength = tempGenerateDocDescription.Length;
+			int _DocDescriptionLength = Desc.Length;
 			if (_DocDescriptionLength > 2000)
 				_DocDescriptionLength = 2000;
-			return DorraTia.Language.StandardText(tempGenerateDocDescription.Substring(0, _DocDescriptionLength), false, AccTools.SharedData.AppConfig.Global.ChangeDigitShapes);
+			return DorraTia.Language.StandardText(Desc.Substring(0, _DocDescriptionLength), false, AccTools.SharedData.AppConfig.Global.ChangeDigitShapes);
 		}
 	}
 

@@ -17,7 +17,6 @@ namespace AccWin.AccReports
         /// </summary>
         public static string GenerateDocDescription(AccSellFactorTrucksRow TruckRow, int DescType)
         {
-            int j;
             string Desc = string.Empty;
             switch (DescType)
             {
@@ -133,7 +132,7 @@ namespace AccWin.AccReports
 
 
             Desc = Desc.Replace(Language.StandardText("«شماره خودرو»"), TruckRow.TruckNo.ToString());
-            decimal SellValue, BuyValue, BieributionSellPrice, BieributionBuyPrice;
+            decimal SellValue, BuyValue, DistributionSellPrice, DistributionBuyPrice;
 
             // With PriceSwap on, the second price pair becomes the main price and the first pair
             // the distribution price. A zero second price falls back to the first, so a missing
@@ -142,31 +141,31 @@ namespace AccWin.AccReports
             {
                 SellValue = Row.SellPrice2;
                 BuyValue = Row.BuyPrice2;
-                BieributionSellPrice = Row.SellPrice;
-                BieributionBuyPrice = Row.BuyPrice;
+                DistributionSellPrice = Row.SellPrice;
+                DistributionBuyPrice = Row.BuyPrice;
                 if (SellValue == 0)
                 {
-                    SellValue = BieributionSellPrice;
+                    SellValue = DistributionSellPrice;
                 }
                 if (BuyValue == 0)
                 {
-                    BuyValue = BieributionBuyPrice;
+                    BuyValue = DistributionBuyPrice;
                 }
             }
             else
             {
                 SellValue = Row.SellPrice;
                 BuyValue = Row.BuyPrice;
-                BieributionSellPrice = Row.SellPrice2;
-                BieributionBuyPrice = Row.BuyPrice2;
+                DistributionSellPrice = Row.SellPrice2;
+                DistributionBuyPrice = Row.BuyPrice2;
             }
 
             // Types 8 and 9 print the distribution prices; every other type prints the main
             // prices.
             if (DescType == 8 || DescType == 9)
             {
-                Desc = Desc.Replace(Language.StandardText("«فی فروش»"), Math.Round(BieributionSellPrice, Common.ActualPrecision(BieributionSellPrice, SharedData.AppConfig.Company.SellFactor.OrderDecimals)).ToString(NumberFormat));
-                Desc = Desc.Replace(Language.StandardText("«فی خرید»"), Math.Round(BieributionBuyPrice, Common.ActualPrecision(BieributionBuyPrice, SharedData.AppConfig.Company.SellFactor.OrderDecimals)).ToString(NumberFormat));
+                Desc = Desc.Replace(Language.StandardText("«فی فروش»"), Math.Round(DistributionSellPrice, Common.ActualPrecision(DistributionSellPrice, SharedData.AppConfig.Company.SellFactor.OrderDecimals)).ToString(NumberFormat));
+                Desc = Desc.Replace(Language.StandardText("«فی خرید»"), Math.Round(DistributionBuyPrice, Common.ActualPrecision(DistributionBuyPrice, SharedData.AppConfig.Company.SellFactor.OrderDecimals)).ToString(NumberFormat));
             }
             else
             {
@@ -330,16 +329,14 @@ namespace AccWin.AccReports
             Desc = Desc.Replace(Language.StandardText("«مبدا»"), Row.Source);
             // Both spellings of the source placeholder, «مبدا» and «مبداء», are accepted.
             Desc = Desc.Replace(Language.StandardText("«مبداء»"), Row.Source);
-            Row = null;
-
             // The text is cut to 2000 characters before digit shaping, so the limit counts the
             // text as it is before conversion.
-            j = Desc.Length;
+            int DescLength = Desc.Length;
 
-            if (j > 2000)
-                j = 2000;
+            if (DescLength > 2000)
+                DescLength = 2000;
 
-            return Language.StandardText(Desc.Substring(0, j), false, SharedData.AppConfig.Global.ChangeDigitShapes);
+            return Language.StandardText(Desc.Substring(0, DescLength), false, SharedData.AppConfig.Global.ChangeDigitShapes);
         }
     }
 }

@@ -260,8 +260,8 @@ namespace AccWin.AccReports
                         PDate.Add("D", BuyTime);
                     }
                     // The reverse-date flag is inverted unless digit shapes are being changed.
-                    Mohlat = $" سررسید {pDT1.get_Value(SharedData.AppConfig.Company.TarikhShamsi, (bool)Interaction.IIf(SharedData.AppConfig.Global.ChangeDigitShapes, SharedData.AppConfig.Global.RevDate, !SharedData.AppConfig.Global.RevDate), !SharedData.AppConfig.Company.TarikhBaGharn, "/")}";
-                    OrderMohlat = $" سررسید {PDate.get_Value(SharedData.AppConfig.Company.TarikhShamsi, (bool)Interaction.IIf(SharedData.AppConfig.Global.ChangeDigitShapes, SharedData.AppConfig.Global.RevDate, !SharedData.AppConfig.Global.RevDate), !SharedData.AppConfig.Company.TarikhBaGharn, "/")}";
+                    Mohlat = $" سررسید {pDT1.get_Value(SharedData.AppConfig.Company.TarikhShamsi, (SharedData.AppConfig.Global.ChangeDigitShapes ? SharedData.AppConfig.Global.RevDate : !SharedData.AppConfig.Global.RevDate), !SharedData.AppConfig.Company.TarikhBaGharn, "/")}";
+                    OrderMohlat = $" سررسید {PDate.get_Value(SharedData.AppConfig.Company.TarikhShamsi, (SharedData.AppConfig.Global.ChangeDigitShapes ? SharedData.AppConfig.Global.RevDate : !SharedData.AppConfig.Global.RevDate), !SharedData.AppConfig.Company.TarikhBaGharn, "/")}";
                 }
             }
             else if (Extensions.Contains(SellType, PublicValues.TimeTypes))
@@ -276,8 +276,8 @@ namespace AccWin.AccReports
                     pDT2.Add("D", SellTime);
                     PDate.Add("D", SellTime);
                 }
-                Mohlat = $" سررسید {pDT2.get_Value(SharedData.AppConfig.Company.TarikhShamsi, (bool)Interaction.IIf(SharedData.AppConfig.Global.ChangeDigitShapes, SharedData.AppConfig.Global.RevDate, !SharedData.AppConfig.Global.RevDate), !SharedData.AppConfig.Company.TarikhBaGharn, "/")}";
-                OrderMohlat = $" سررسید {PDate.get_Value(SharedData.AppConfig.Company.TarikhShamsi, (bool)Interaction.IIf(SharedData.AppConfig.Global.ChangeDigitShapes, SharedData.AppConfig.Global.RevDate, !SharedData.AppConfig.Global.RevDate), !SharedData.AppConfig.Company.TarikhBaGharn, "/")}";
+                Mohlat = $" سررسید {pDT2.get_Value(SharedData.AppConfig.Company.TarikhShamsi, (SharedData.AppConfig.Global.ChangeDigitShapes ? SharedData.AppConfig.Global.RevDate : !SharedData.AppConfig.Global.RevDate), !SharedData.AppConfig.Company.TarikhBaGharn, "/")}";
+                OrderMohlat = $" سررسید {PDate.get_Value(SharedData.AppConfig.Company.TarikhShamsi, (SharedData.AppConfig.Global.ChangeDigitShapes ? SharedData.AppConfig.Global.RevDate : !SharedData.AppConfig.Global.RevDate), !SharedData.AppConfig.Company.TarikhBaGharn, "/")}";
             }
             Res = Res.Replace(Language.StandardText("«سررسید»"), Mohlat);
             Res = Res.Replace(Language.StandardText("«سررسیدسفارش»"), OrderMohlat);
@@ -305,9 +305,9 @@ namespace AccWin.AccReports
                 string[] SDest = Language.ReversNumFromStandardText(S_Dest).Split(new char[] { ';' });
                 if (SDest.Length >= 5)
                 {
-                    dsAccounts.AccListRow ar = SharedData.FindAccListRow(long.Parse(SDest[1]), long.Parse(SDest[2]), long.Parse(SDest[3]), long.Parse(SDest[4]), true, false);
-                    if (ar != null)
-                        S_Dest = ar.Title;
+                    dsAccounts.AccListRow DestRow = SharedData.FindAccListRow(long.Parse(SDest[1]), long.Parse(SDest[2]), long.Parse(SDest[3]), long.Parse(SDest[4]), true, false);
+                    if (DestRow != null)
+                        S_Dest = DestRow.Title;
                 }
             }
             Res = Res.Replace(Language.StandardText("«مقصد»"), S_Dest);
@@ -347,12 +347,12 @@ namespace AccWin.AccReports
             Res = Res.Replace(Language.StandardText("«مبداء»"), Source);
             // The result is cut to at most 2000 characters before digit shaping, which keeps it
             // within the length the description can hold.
-            int PrecTaf = Res.Length;
-            if (PrecTaf > 2000)
-                PrecTaf = 2000;
+            int DescLength = Res.Length;
+            if (DescLength > 2000)
+                DescLength = 2000;
 
             // تبدیل اعداد به صورت ابزاری
-            return Language.StandardText(Res.Substring(0, PrecTaf), false, SharedData.AppConfig.Global.ChangeDigitShapes);
+            return Language.StandardText(Res.Substring(0, DescLength), false, SharedData.AppConfig.Global.ChangeDigitShapes);
         }
 
         /// <summary>
@@ -462,8 +462,7 @@ namespace AccWin.AccReports
                         }
                         finally
                         {
-                            if (Cmd is IDisposable)
-                                ((IDisposable)Cmd).Dispose();
+                            Cmd.Dispose();
                         }
                     }
 

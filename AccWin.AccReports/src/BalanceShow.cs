@@ -1,5 +1,4 @@
 using System;
-using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 using AccWin.AccTools;
 using Microsoft.VisualBasic.CompilerServices;
@@ -37,50 +36,50 @@ namespace AccWin.AccReports
 					// Each bit n of the stored flags ticks list item n+1, so 5 (bits 1 and 4)
 					// ticks items 1 and 3. Bit 65536 skips item 17 and ticks item 18. Items are
 					// only ever checked here, never cleared, so earlier states persist.
-					int zFlags = Conversions.ToInteger(lblShowSellfactorFlags.Text);
-					if ((zFlags & 1) != 0)
+					int flags = Conversions.ToInteger(lblShowSellfactorFlags.Text);
+					if ((flags & 1) != 0)
 						lvShowSellfactor.Items[1].Checked = true;
-					if ((zFlags & 2) != 0)
+					if ((flags & 2) != 0)
 						lvShowSellfactor.Items[2].Checked = true;
-					if ((zFlags & 4) != 0)
+					if ((flags & 4) != 0)
 						lvShowSellfactor.Items[3].Checked = true;
-					if ((zFlags & 8) != 0)
+					if ((flags & 8) != 0)
 						lvShowSellfactor.Items[4].Checked = true;
-					if ((zFlags & 16) != 0)
+					if ((flags & 16) != 0)
 						lvShowSellfactor.Items[5].Checked = true;
-					if ((zFlags & 32) != 0)
+					if ((flags & 32) != 0)
 						lvShowSellfactor.Items[6].Checked = true;
-					if ((zFlags & 64) != 0)
+					if ((flags & 64) != 0)
 						lvShowSellfactor.Items[7].Checked = true;
-					if ((zFlags & 128) != 0)
+					if ((flags & 128) != 0)
 						lvShowSellfactor.Items[8].Checked = true;
-					if ((zFlags & 256) != 0)
+					if ((flags & 256) != 0)
 						lvShowSellfactor.Items[9].Checked = true;
-					if ((zFlags & 512) != 0)
+					if ((flags & 512) != 0)
 						lvShowSellfactor.Items[10].Checked = true;
-					if ((zFlags & 1024) != 0)
+					if ((flags & 1024) != 0)
 						lvShowSellfactor.Items[11].Checked = true;
-					if ((zFlags & 2048) != 0)
+					if ((flags & 2048) != 0)
 						lvShowSellfactor.Items[12].Checked = true;
-					if ((zFlags & 4096) != 0)
+					if ((flags & 4096) != 0)
 						lvShowSellfactor.Items[13].Checked = true;
-					if ((zFlags & 8192) != 0)
+					if ((flags & 8192) != 0)
 						lvShowSellfactor.Items[14].Checked = true;
-					if ((zFlags & 16384) != 0)
+					if ((flags & 16384) != 0)
 						lvShowSellfactor.Items[15].Checked = true;
-					if ((zFlags & 32768) != 0)
+					if ((flags & 32768) != 0)
 						lvShowSellfactor.Items[16].Checked = true;
-					if ((zFlags & 65536) != 0)
+					if ((flags & 65536) != 0)
 						lvShowSellfactor.Items[18].Checked = true;
 					// 0 and 65536 both mean item 18 alone. 65535 is all sixteen low bits set and
 					// 131071 is the same plus 65536; only these two "all" values tick item 0. Any
 					// other mix clears items 0 and 17.
-					if (zFlags == 0 || zFlags == 65536)
+					if (flags == 0 || flags == 65536)
 					{
 						lvShowSellfactor.Items[18].Checked = true;
 					}
-					else if (zFlags == 65535 ||  // All For At document
-						 zFlags == 131071)  // ' All For At document + preview
+					else if (flags == 65535 ||  // All For At document
+						 flags == 131071)  // ' All For At document + preview
 					{
 						lvShowSellfactor.Items[17].Checked = false;
 						lvShowSellfactor.Items[0].Checked = true;
@@ -100,61 +99,59 @@ namespace AccWin.AccReports
 				// unticks item 18 even when the stored flags asked for it.
 				if (SharedData.AppConfig.Company.SellFactor.GenFullDoc)
 					lvShowSellfactor.Items[18].Checked = false;
-				string zDecFormat;
+				string decFormat;
 				// The ledger decimal setting picks one format for all six amount columns and the
 				// total labels. Rial uses format 5, while Adjust and None both use 0.
 				switch (SharedData.AppConfig.Company.RialDecimalLedger)
 				{
 					case AccConfigurationValues.CompanyInfo.DecimalCutType.Rial:
 						{
-							zDecFormat = Common.NumberFormat(5);
+							decFormat = Common.NumberFormat(5);
 							break;
 						}
 
 					case AccConfigurationValues.CompanyInfo.DecimalCutType.Adjust:
 						{
-							zDecFormat = Common.NumberFormat(0);
+							decFormat = Common.NumberFormat(0);
 							break;
 						}
 
 					case AccConfigurationValues.CompanyInfo.DecimalCutType.None:
 						{
-							zDecFormat = Common.NumberFormat(0);
+							decFormat = Common.NumberFormat(0);
 							break;
 						}
 
 					default:
 						{
-							zDecFormat = Common.NumberFormat();
+							decFormat = Common.NumberFormat();
 							break;
 						}
 				}
 
-				dgcDebit.DefaultCellStyle.Format = zDecFormat;
-				dgcCredit.DefaultCellStyle.Format = zDecFormat;
-				dgcFirstDebit.DefaultCellStyle.Format = zDecFormat;
-				dgcFirstCredit.DefaultCellStyle.Format = zDecFormat;
-				dgcRemDebit.DefaultCellStyle.Format = zDecFormat;
-				dgcRemCredit.DefaultCellStyle.Format = zDecFormat;
-				lblDebitRem.Format = zDecFormat;
-				lblCreditRem.Format = zDecFormat;
-				lblDebitSum.Format = zDecFormat;
-				lblCreditSum.Format = zDecFormat;
-				lblDebitRemSum.Format = zDecFormat;
-				lblCreditRemSum.Format = zDecFormat;
-				lblSelDebitRem.Format = zDecFormat;
-				lblSelCreditRem.Format = zDecFormat;
-				lblSelDebitSum.Format = zDecFormat;
-				lblSelCreditSum.Format = zDecFormat;
-				string zTooltip = "با Shift برای نمایش دفتر";
+				dgcDebit.DefaultCellStyle.Format = decFormat;
+				dgcCredit.DefaultCellStyle.Format = decFormat;
+				dgcFirstDebit.DefaultCellStyle.Format = decFormat;
+				dgcFirstCredit.DefaultCellStyle.Format = decFormat;
+				dgcRemDebit.DefaultCellStyle.Format = decFormat;
+				dgcRemCredit.DefaultCellStyle.Format = decFormat;
+				lblDebitRem.Format = decFormat;
+				lblCreditRem.Format = decFormat;
+				lblDebitSum.Format = decFormat;
+				lblCreditSum.Format = decFormat;
+				lblDebitRemSum.Format = decFormat;
+				lblCreditRemSum.Format = decFormat;
+				lblSelDebitRem.Format = decFormat;
+				lblSelCreditRem.Format = decFormat;
+				lblSelDebitSum.Format = decFormat;
+				lblSelCreditSum.Format = decFormat;
+				string tooltip = "با Shift برای نمایش دفتر";
 				if (SharedData.AppConfig.DefDocument.ShowCostCenter)
-					zTooltip += (Constants.vbCrLf + "با Shif+Ctrl برای نمایش " + SharedData.AppConfig.DefDocument.CostCenterText);
+					tooltip += (Constants.vbCrLf + "با Shif+Ctrl برای نمایش " + SharedData.AppConfig.DefDocument.CostCenterText);
 				if (SharedData.AppConfig.DefDocument.ShowProject)
-					zTooltip += (Constants.vbCrLf + "با Ctrl برای نمایش " + SharedData.AppConfig.DefDocument.ProjectText);
-				ToolTip1.SetToolTip(btnShowDoc, zTooltip);
-				// IIf returns a boxed object, so it is converted to int and then cast back to the
-				// tri-state enum.
-				dgcTitle.DefaultCellStyle.WrapMode = (DataGridViewTriState)Conversions.ToInteger(Interaction.IIf(SharedData.AppConfig.Global.UseMultilineDescription, DataGridViewTriState.True, DataGridViewTriState.False));
+					tooltip += (Constants.vbCrLf + "با Ctrl برای نمایش " + SharedData.AppConfig.DefDocument.ProjectText);
+				ToolTip1.SetToolTip(btnShowDoc, tooltip);
+				dgcTitle.DefaultCellStyle.WrapMode = SharedData.AppConfig.Global.UseMultilineDescription ? DataGridViewTriState.True : DataGridViewTriState.False;
 				// Layout is suspended while column widths change and resumed before data loads, so
 				// the grid lays out once.
 				grdMainNoAutoSize.SuspendLayout();
@@ -234,7 +231,7 @@ namespace AccWin.AccReports
 			// The grid is passed as sender, so the branch chosen in btnShowDoc_Click depends only
 			// on the modifier keys held and whether the account is a leaf.
 			if (btnShowDoc.Enabled)
-				btnShowDoc_Click(RuntimeHelpers.GetObjectValue(sender), null);
+				btnShowDoc_Click(sender, null);
 		}
 
 		public event LedgerShow.ShowDocHandler ShowDocument;
@@ -245,7 +242,7 @@ namespace AccWin.AccReports
 			// the call cannot leave a null delegate.
 			var handler = ShowDocument;
 			if (handler != null)
-				handler(RuntimeHelpers.GetObjectValue(sender), e);
+				handler(sender, e);
 		}
 
 		private void btnShowDoc_Click(object sender, EventArgs e)
@@ -254,7 +251,7 @@ namespace AccWin.AccReports
 			// DefaultView so the grid's sort and filter order matches the index.
 			if (dsMain.AccBalanceReport.DefaultView.Count > 0 && grdMainNoAutoSize.CurrentRow != null && grdMainNoAutoSize.CurrentRowIndex >= 0)
 			{
-				var zSelectedAcc = (AccWinData.dsReports.AccBalanceReportRow)dsMain.AccBalanceReport.DefaultView[grdMainNoAutoSize.CurrentRowIndex].Row;
+				var selectedAcc = (AccWinData.dsReports.AccBalanceReportRow)dsMain.AccBalanceReport.DefaultView[grdMainNoAutoSize.CurrentRowIndex].Row;
 				// Shift+Ctrl picks cost center and Ctrl alone picks project, each only when that
 				// dimension is enabled. The four buttons and menu items force this branch
 				// regardless of keys, so the key tests must stay ahead of the ledger test below.
@@ -265,7 +262,7 @@ namespace AccWin.AccReports
 					var panel = new BalanceCostCenterPanel(My.MyProject.Computer.Keyboard.ShiftKeyDown && My.MyProject.Computer.Keyboard.CtrlKeyDown || sender == btnCostCenter || sender == miShowCostCenter);
 					var frmBalanceCostCenterShow = new BalanceCostCenterShow();
                     frmBalanceCostCenterShow.ShowDocument += frmBalanceShow_ShowDocument;
-                    panel.acAccount.SetSelected(zSelectedAcc.AccCode);
+                    panel.acAccount.SetSelected(selectedAcc.AccCode);
 					frmBalanceCostCenterShow.MdiParent = this.MdiParent;
 					var form = _BalanceForm;
 					panel.rbByAll.Checked = form.rbByAll.IsChecked;
@@ -287,7 +284,7 @@ namespace AccWin.AccReports
 					// cost-center control) and false for the project view, as the panel's flag.
 					frmBalanceCostCenterShow.Show(My.MyProject.Computer.Keyboard.ShiftKeyDown && My.MyProject.Computer.Keyboard.CtrlKeyDown || sender == btnCostCenter || sender == miShowCostCenter, panel);
 				}
-				else if (Common.IsAccountLeaf(zSelectedAcc.AccCode) || My.MyProject.Computer.Keyboard.ShiftKeyDown || sender == btnShowLedger || sender == miShowLedger)
+				else if (Common.IsAccountLeaf(selectedAcc.AccCode) || My.MyProject.Computer.Keyboard.ShiftKeyDown || sender == btnShowLedger || sender == miShowLedger)
 				{
 					// The ledger panel is reused across drill-downs and rebuilt only once it has
 					// been disposed. Its previous settings are overwritten field by field below.
@@ -295,7 +292,7 @@ namespace AccWin.AccReports
 						frmLedgerPanel = new LedgerPanel();
 					var form = frmLedgerPanel;
 					form.Type = _BalanceForm.type;
-					form.acAccount.SetSelected(zSelectedAcc.AccCode);
+					form.acAccount.SetSelected(selectedAcc.AccCode);
 					form.rbByAll.IsChecked = _BalanceForm.rbByAll.IsChecked;
 					form.rbByDate.IsChecked = _BalanceForm.rbByDate.IsChecked;
 					form.rbByDocNo.IsChecked = _BalanceForm.rbByDocNo.IsChecked;
@@ -369,7 +366,7 @@ namespace AccWin.AccReports
 					// so document requests bubble up through every level of drill-down.
 					frmBalanceShow.ShowDocument += frmBalanceShow_ShowDocument;
 					panel.ShowDocument += frmBalanceShow_ShowDocument;
-					panel.acAccount.SetSelected(zSelectedAcc.AccCode);
+					panel.acAccount.SetSelected(selectedAcc.AccCode);
 					frmBalanceShow.MdiParent = this.MdiParent;
 					var form = _BalanceForm;
 					panel.rbByDate.IsChecked = form.rbByDate.IsChecked;
@@ -414,7 +411,7 @@ namespace AccWin.AccReports
 					}
 					// The book type is the account code's level, one more than its dash count. For
 					// example, "1-2" gives 2 and "1" gives 1.
-					panel.type = (AccTools.AccTypes.BookType)checked(Common.CountChar(zSelectedAcc.AccCode, '-') + 1);
+					panel.type = (AccTools.AccTypes.BookType)checked(Common.CountChar(selectedAcc.AccCode, '-') + 1);
 					form = null;
 					frmBalanceShow.Show(panel);
 				}
@@ -425,7 +422,7 @@ namespace AccWin.AccReports
 		{
 			// The Insert key is simulated so that selecting goes through the grid's own key
 			// handling.
-			grdMainNoAutoSize.ProcessKeyDown(RuntimeHelpers.GetObjectValue(sender), new KeyEventArgs(Keys.Insert), true);
+			grdMainNoAutoSize.ProcessKeyDown(sender, new KeyEventArgs(Keys.Insert), true);
 		}
 	}
 }

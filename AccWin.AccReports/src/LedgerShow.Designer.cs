@@ -22,117 +22,98 @@ namespace AccWin.AccReports
                 {
                     this.cbShowSellfactor.Visible = true;
                     this.btnShowSellfactor.Visible = true;
-                    bool flag = (Conversions.ToInteger(this.lblShowSellfactorFlags.Text) & 1) != 0;
-                    if (flag)
+                    if ((Conversions.ToInteger(this.lblShowSellfactorFlags.Text) & 1) != 0)
                     {
                         this.lvShowSellfactor.Items[1].Checked = true;
                     }
 
-                    bool flag2 = (Conversions.ToInteger(this.lblShowSellfactorFlags.Text) & 2) != 0;
-                    if (flag2)
+                    if ((Conversions.ToInteger(this.lblShowSellfactorFlags.Text) & 2) != 0)
                     {
                         this.lvShowSellfactor.Items[2].Checked = true;
                     }
 
-                    bool flag3 = (Conversions.ToInteger(this.lblShowSellfactorFlags.Text) & 4) != 0;
-                    if (flag3)
+                    if ((Conversions.ToInteger(this.lblShowSellfactorFlags.Text) & 4) != 0)
                     {
                         this.lvShowSellfactor.Items[3].Checked = true;
                     }
 
-                    bool flag4 = (Conversions.ToInteger(this.lblShowSellfactorFlags.Text) & 8) != 0;
-                    if (flag4)
+                    if ((Conversions.ToInteger(this.lblShowSellfactorFlags.Text) & 8) != 0)
                     {
                         this.lvShowSellfactor.Items[4].Checked = true;
                     }
 
-                    bool flag5 = (Conversions.ToInteger(this.lblShowSellfactorFlags.Text) & 16) != 0;
-                    if (flag5)
+                    if ((Conversions.ToInteger(this.lblShowSellfactorFlags.Text) & 16) != 0)
                     {
                         this.lvShowSellfactor.Items[5].Checked = true;
                     }
 
-                    bool flag6 = (Conversions.ToInteger(this.lblShowSellfactorFlags.Text) & 32) != 0;
-                    if (flag6)
+                    if ((Conversions.ToInteger(this.lblShowSellfactorFlags.Text) & 32) != 0)
                     {
                         this.lvShowSellfactor.Items[6].Checked = true;
                     }
 
-                    bool flag7 = (Conversions.ToInteger(this.lblShowSellfactorFlags.Text) & 64) != 0;
-                    if (flag7)
+                    if ((Conversions.ToInteger(this.lblShowSellfactorFlags.Text) & 64) != 0)
                     {
                         this.lvShowSellfactor.Items[7].Checked = true;
                     }
 
-                    bool flag8 = (Conversions.ToInteger(this.lblShowSellfactorFlags.Text) & 128) != 0;
-                    if (flag8)
+                    if ((Conversions.ToInteger(this.lblShowSellfactorFlags.Text) & 128) != 0)
                     {
                         this.lvShowSellfactor.Items[8].Checked = true;
                     }
 
-                    bool flag9 = (Conversions.ToInteger(this.lblShowSellfactorFlags.Text) & 256) != 0;
-                    if (flag9)
+                    if ((Conversions.ToInteger(this.lblShowSellfactorFlags.Text) & 256) != 0)
                     {
                         this.lvShowSellfactor.Items[9].Checked = true;
                     }
 
-                    bool flag10 = (Conversions.ToInteger(this.lblShowSellfactorFlags.Text) & 512) != 0;
-                    if (flag10)
+                    if ((Conversions.ToInteger(this.lblShowSellfactorFlags.Text) & 512) != 0)
                     {
                         this.lvShowSellfactor.Items[10].Checked = true;
                     }
 
-                    bool flag11 = (Conversions.ToInteger(this.lblShowSellfactorFlags.Text) & 1024) != 0;
-                    if (flag11)
+                    if ((Conversions.ToInteger(this.lblShowSellfactorFlags.Text) & 1024) != 0)
                     {
                         this.lvShowSellfactor.Items[11].Checked = true;
                     }
 
-                    bool flag12 = (Conversions.ToInteger(this.lblShowSellfactorFlags.Text) & 2048) != 0;
-                    if (flag12)
+                    if ((Conversions.ToInteger(this.lblShowSellfactorFlags.Text) & 2048) != 0)
                     {
                         this.lvShowSellfactor.Items[12].Checked = true;
                     }
 
-                    bool flag13 = (Conversions.ToInteger(this.lblShowSellfactorFlags.Text) & 4096) != 0;
-                    if (flag13)
+                    if ((Conversions.ToInteger(this.lblShowSellfactorFlags.Text) & 4096) != 0)
                     {
                         this.lvShowSellfactor.Items[13].Checked = true;
                     }
 
-                    bool flag14 = (Conversions.ToInteger(this.lblShowSellfactorFlags.Text) & 8192) != 0;
-                    if (flag14)
+                    if ((Conversions.ToInteger(this.lblShowSellfactorFlags.Text) & 8192) != 0)
                     {
                         this.lvShowSellfactor.Items[14].Checked = true;
                     }
 
-                    bool flag15 = (Conversions.ToInteger(this.lblShowSellfactorFlags.Text) & 16384) != 0;
-                    if (flag15)
+                    if ((Conversions.ToInteger(this.lblShowSellfactorFlags.Text) & 16384) != 0)
                     {
                         this.lvShowSellfactor.Items[15].Checked = true;
                     }
 
-                    bool flag16 = (Conversions.ToInteger(this.lblShowSellfactorFlags.Text) & 32768) != 0;
-                    if (flag16)
+                    if ((Conversions.ToInteger(this.lblShowSellfactorFlags.Text) & 32768) != 0)
                     {
                         this.lvShowSellfactor.Items[16].Checked = true;
                     }
 
-                    bool flag17 = (Conversions.ToInteger(this.lblShowSellfactorFlags.Text) & 65536) != 0;
-                    if (flag17)
+                    if ((Conversions.ToInteger(this.lblShowSellfactorFlags.Text) & 65536) != 0)
                     {
                         this.lvShowSellfactor.Items[18].Checked = true;
                     }
 
-                    bool flag18 = Conversions.ToInteger(this.lblShowSellfactorFlags.Text) == 0 || Conversions.ToInteger(this.lblShowSellfactorFlags.Text) == 65536;
-                    if (flag18)
+                    if (Conversions.ToInteger(this.lblShowSellfactorFlags.Text) == 0 || Conversions.ToInteger(this.lblShowSellfactorFlags.Text) == 65536)
                     {
                         this.lvShowSellfactor.Items[18].Checked = true;
                     }
                     else
                     {
-                        bool flag19 = Conversions.ToInteger(this.lblShowSellfactorFlags.Text) == 65535 || Conversions.ToInteger(this.lblShowSellfactorFlags.Text) == 131071;
-                        if (flag19)
+                        if (Conversions.ToInteger(this.lblShowSellfactorFlags.Text) == 65535 || Conversions.ToInteger(this.lblShowSellfactorFlags.Text) == 131071)
                         {
                             this.lvShowSellfactor.Items[17].Checked = false;
                             this.lvShowSellfactor.Items[0].Checked = true;
@@ -150,15 +131,13 @@ namespace AccWin.AccReports
                     this.btnShowSellfactor.Visible = false;
                 }
 
-                bool genFullDoc = SharedData.AppConfig.Company.SellFactor.GenFullDoc;
-                if (genFullDoc)
+                if (SharedData.AppConfig.Company.SellFactor.GenFullDoc)
                 {
                     this.lvShowSellfactor.Items[18].Checked = false;
                 }
 
                 this.btnChangeAccount.Enabled = My.MyProject.User.IsInRole(Microsoft.VisualBasic.ApplicationServices.BuiltInRole.Administrator);
-                bool useMultilineDescription = SharedData.AppConfig.Global.UseMultilineDescription;
-                if (useMultilineDescription)
+                if (SharedData.AppConfig.Global.UseMultilineDescription)
                 {
                     this.dgcDescription.DefaultCellStyle.WrapMode = DataGridViewTriState.True;
                 }
@@ -167,49 +146,48 @@ namespace AccWin.AccReports
                     this.dgcDescription.DefaultCellStyle.WrapMode = DataGridViewTriState.False;
                 }
 
-                string text;
+                string decFormat;
                 switch (SharedData.AppConfig.Company.RialDecimalLedger)
                 {
                     case AccConfigurationValues.CompanyInfo.DecimalCutType.NoDecimal:
-                        text = Common.NumberFormat(5);
+                        decFormat = Common.NumberFormat(5);
                         break;
 
                     case AccConfigurationValues.CompanyInfo.DecimalCutType.MillYear:
-                        text = Common.NumberFormat(0);
+                        decFormat = Common.NumberFormat(0);
                         break;
 
                     case AccConfigurationValues.CompanyInfo.DecimalCutType.MillSel:
-                        text = Common.NumberFormat(0);
+                        decFormat = Common.NumberFormat(0);
                         break;
 
                     default:
-                        text = Common.NumberFormat();
+                        decFormat = Common.NumberFormat();
                         break;
                 }
 
-                this.dgcDebit.DefaultCellStyle.Format = text;
-                this.dgcCredit.DefaultCellStyle.Format = text;
-                this.dgcDebitPrev.DefaultCellStyle.Format = text;
-                this.dgcCreditPrev.DefaultCellStyle.Format = text;
-                this.dgcRemain.DefaultCellStyle.Format = text;
+                this.dgcDebit.DefaultCellStyle.Format = decFormat;
+                this.dgcCredit.DefaultCellStyle.Format = decFormat;
+                this.dgcDebitPrev.DefaultCellStyle.Format = decFormat;
+                this.dgcCreditPrev.DefaultCellStyle.Format = decFormat;
+                this.dgcRemain.DefaultCellStyle.Format = decFormat;
                 this.dgcDebit.DefaultCellStyle.NullValue = "--";
                 this.dgcCredit.DefaultCellStyle.NullValue = "--";
                 this.dgcDebitPrev.DefaultCellStyle.NullValue = "--";
                 this.dgcCreditPrev.DefaultCellStyle.NullValue = "--";
                 this.dgcRemain.DefaultCellStyle.NullValue = "--";
-                this.dgcDebitMil.DefaultCellStyle.Format = text;
-                this.dgcCreditMil.DefaultCellStyle.Format = text;
-                this.lblDebitRem.Format = text;
-                this.lblCreditRem.Format = text;
-                this.lblDebitSum.Format = text;
-                this.lblCreditSum.Format = text;
-                this.lblSelDebitRem.Format = text;
-                this.lblSelCreditRem.Format = text;
-                this.lblSelDebitSum.Format = text;
-                this.lblSelCreditSum.Format = text;
+                this.dgcDebitMil.DefaultCellStyle.Format = decFormat;
+                this.dgcCreditMil.DefaultCellStyle.Format = decFormat;
+                this.lblDebitRem.Format = decFormat;
+                this.lblCreditRem.Format = decFormat;
+                this.lblDebitSum.Format = decFormat;
+                this.lblCreditSum.Format = decFormat;
+                this.lblSelDebitRem.Format = decFormat;
+                this.lblSelCreditRem.Format = decFormat;
+                this.lblSelDebitSum.Format = decFormat;
+                this.lblSelCreditSum.Format = decFormat;
                 this.dgcRemain.Visible = false;
-                bool flag20 = this._LedgerForm == null || !this._LedgerForm.rbBriefByDate.IsChecked;
-                if (flag20)
+                if (this._LedgerForm == null || !this._LedgerForm.rbBriefByDate.IsChecked)
                 {
                     this.dgcDebitPrev.Visible = false;
                     this.dgcCreditPrev.Visible = false;
@@ -220,8 +198,7 @@ namespace AccWin.AccReports
                     this.dgcCreditPrev.Visible = true;
                 }
 
-                bool tarikhShamsi = SharedData.AppConfig.Company.TarikhShamsi;
-                if (tarikhShamsi)
+                if (SharedData.AppConfig.Company.TarikhShamsi)
                 {
                     this.dgcDate.DataPropertyName = "DocDatePer";
                 }
@@ -268,34 +245,30 @@ namespace AccWin.AccReports
                 try
                 {
                     SizeF sizeF = graphics.MeasureString("متن نمونه اصلی", AccToolsSettings.ListHeaderFont);
-                    bool flag21 = sizeF.Height != (float)this.Label23.Height;
-                    if (flag21)
+                    if (sizeF.Height != this.Label23.Height)
                     {
-                        this.BotPanelSize = (int)Math.Round((double)((float)this.BotPanelSize + (sizeF.Height - (float)this.pnlTitle.Height)));
-                        this.pnlTitle.Height = (int)Math.Round((double)((float)this.pnlTitle.Height + (sizeF.Height - (float)this.pnlTitle.Height)));
+                        this.BotPanelSize = (int)Math.Round(this.BotPanelSize + (sizeF.Height - this.pnlTitle.Height));
+                        this.pnlTitle.Height = (int)Math.Round(this.pnlTitle.Height + (sizeF.Height - this.pnlTitle.Height));
                     }
 
                     sizeF = graphics.MeasureString("متن نمونه اصلی", AccToolsSettings.ListBodyFont);
-                    bool flag22 = sizeF.Height != (float)this.pnlSum.Height;
-                    if (flag22)
+                    if (sizeF.Height != this.pnlSum.Height)
                     {
-                        this.BotPanelSize = (int)Math.Round((double)((float)this.BotPanelSize + 2f * (sizeF.Height - (float)this.pnlSum.Height)));
-                        this.pnlSum.Height = (int)Math.Round((double)((float)this.pnlSum.Height + (sizeF.Height - (float)this.pnlSum.Height)));
+                        this.BotPanelSize = (int)Math.Round(this.BotPanelSize + 2f * (sizeF.Height - this.pnlSum.Height));
+                        this.pnlSum.Height = (int)Math.Round(this.pnlSum.Height + (sizeF.Height - this.pnlSum.Height));
                         this.pnlSelectionSum.Height = this.pnlSum.Height;
                     }
 
-                    bool flag23 = this.pnlDown.Height != this.BotPanelSize;
-                    if (flag23)
+                    if (this.pnlDown.Height != this.BotPanelSize)
                     {
                         this.pnlDown.Height = this.BotPanelSize;
                     }
                 }
                 finally
                 {
-                    bool flag24 = graphics != null;
-                    if (flag24)
+                    if (graphics != null)
                     {
-                        ((IDisposable)graphics).Dispose();
+                        graphics.Dispose();
                     }
                 }
 
@@ -339,8 +312,7 @@ namespace AccWin.AccReports
                 this.dgcCredit.Width = checked((int)My.MySettingsProperty.Settings.NumberColumnWidth);
                 this.dgcDebit.Width = checked((int)My.MySettingsProperty.Settings.NumberColumnWidth);
                 this.dgcDate.Width = My.MySettingsProperty.Settings.DateColumnWidth;
-                bool flag25 = this._LedgerForm != null && this._LedgerForm.cbShowEndDate.IsChecked;
-                if (flag25)
+                if (this._LedgerForm != null && this._LedgerForm.cbShowEndDate.IsChecked)
                 {
                     this.dgcEndDate.Width = My.MySettingsProperty.Settings.DateColumnWidth;
                     this.dgcEndDate.Visible = true;
@@ -352,8 +324,7 @@ namespace AccWin.AccReports
                 }
 
                 this.dgcNumber.Width = My.MySettingsProperty.Settings.DocNoColumnWidth;
-                bool flag26 = this._LedgerForm != null && this._LedgerForm.rbBriefByDate.IsChecked;
-                if (flag26)
+                if (this._LedgerForm != null && this._LedgerForm.rbBriefByDate.IsChecked)
                 {
                     this.dgcCreditPrev.Width = checked((int)My.MySettingsProperty.Settings.NumberColumnWidth);
                     this.dgcDebitPrev.Width = checked((int)My.MySettingsProperty.Settings.NumberColumnWidth);

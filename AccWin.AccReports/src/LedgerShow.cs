@@ -1,5 +1,4 @@
 using Microsoft.VisualBasic;
-using Microsoft.VisualBasic.CompilerServices;
 using System;
 using System.ComponentModel;
 using System.Data.SqlClient;
@@ -101,9 +100,9 @@ namespace AccWin.AccReports
                             viwAccSellFactorRow.SellType, viwAccSellFactorRow.SellTime, viwAccSellFactorRow.BuyType,
                             viwAccSellFactorRow.BuyTime, viwAccSellFactorRow.Destination, viwAccSellFactorRow.City,
                             viwAccSellFactorRow.Address, viwAccSellFactorRow.MelliCode,
-                            Conversions.ToLong(Interaction.IIf(SharedData.AppConfig.Company.SellFactor.AllSameUnit,
-                                viwAccSellFactorRow.RequestUnit,
-                                SharedData.AppConfig.Company.SellFactor.TruckUnit)), (int)viwAccSellFactorRow.Type,
+                            SharedData.AppConfig.Company.SellFactor.AllSameUnit
+                                ? viwAccSellFactorRow.RequestUnit
+                                : SharedData.AppConfig.Company.SellFactor.TruckUnit, (int)viwAccSellFactorRow.Type,
                             viwAccSellFactorRow.BPeygiri, Convert.ToDouble(viwAccSellFactorRow.Request), "",
                             "", (int)viwAccSellFactorRow.RequestUnit, viwAccSellFactorRow.OrderDate,
                             viwAccSellFactorRow.RequestUnit, "", DateAndTime.Now.Date, "", viwAccSellFactorRow.Source);
@@ -171,9 +170,9 @@ namespace AccWin.AccReports
                             viwAccSellFactorRow.SellType, viwAccSellFactorRow.SellTime, viwAccSellFactorRow.BuyType,
                             viwAccSellFactorRow.BuyTime, viwAccSellFactorRow.Destination, viwAccSellFactorRow.City,
                             viwAccSellFactorRow.Address, viwAccSellFactorRow.MelliCode,
-                            Conversions.ToLong(Interaction.IIf(SharedData.AppConfig.Company.SellFactor.AllSameUnit,
-                                viwAccSellFactorRow.RequestUnit,
-                                SharedData.AppConfig.Company.SellFactor.TruckUnit)), (int)viwAccSellFactorRow.Type,
+                            SharedData.AppConfig.Company.SellFactor.AllSameUnit
+                                ? viwAccSellFactorRow.RequestUnit
+                                : SharedData.AppConfig.Company.SellFactor.TruckUnit, (int)viwAccSellFactorRow.Type,
                             viwAccSellFactorRow.BPeygiri, Convert.ToDouble(viwAccSellFactorRow.Request), "",
                             "", (int)viwAccSellFactorRow.RequestUnit, viwAccSellFactorRow.OrderDate,
                             viwAccSellFactorRow.RequestUnit, "", DateAndTime.Now.Date, "", viwAccSellFactorRow.Source);
@@ -240,9 +239,9 @@ namespace AccWin.AccReports
                             viwAccSellFactorRow.SellType, viwAccSellFactorRow.SellTime, viwAccSellFactorRow.BuyType,
                             viwAccSellFactorRow.BuyTime, viwAccSellFactorRow.Destination, viwAccSellFactorRow.City,
                             viwAccSellFactorRow.Address, viwAccSellFactorRow.MelliCode,
-                            Conversions.ToLong(Interaction.IIf(SharedData.AppConfig.Company.SellFactor.AllSameUnit,
-                                viwAccSellFactorRow.RequestUnit,
-                                SharedData.AppConfig.Company.SellFactor.TruckUnit)), (int)viwAccSellFactorRow.Type,
+                            SharedData.AppConfig.Company.SellFactor.AllSameUnit
+                                ? viwAccSellFactorRow.RequestUnit
+                                : SharedData.AppConfig.Company.SellFactor.TruckUnit, (int)viwAccSellFactorRow.Type,
                             viwAccSellFactorRow.BPeygiri, Convert.ToDouble(viwAccSellFactorRow.Request), "",
                             "", (int)viwAccSellFactorRow.RequestUnit, viwAccSellFactorRow.OrderDate,
                             viwAccSellFactorRow.RequestUnit, "", DateAndTime.Now.Date, "", viwAccSellFactorRow.Source);
@@ -310,9 +309,9 @@ namespace AccWin.AccReports
                             viwAccSellFactorRow.SellType, viwAccSellFactorRow.SellTime, viwAccSellFactorRow.BuyType,
                             viwAccSellFactorRow.BuyTime, viwAccSellFactorRow.Destination, viwAccSellFactorRow.City,
                             viwAccSellFactorRow.Address, viwAccSellFactorRow.MelliCode,
-                            Conversions.ToLong(Interaction.IIf(SharedData.AppConfig.Company.SellFactor.AllSameUnit,
-                                viwAccSellFactorRow.RequestUnit,
-                                SharedData.AppConfig.Company.SellFactor.TruckUnit)), (int)viwAccSellFactorRow.Type,
+                            SharedData.AppConfig.Company.SellFactor.AllSameUnit
+                                ? viwAccSellFactorRow.RequestUnit
+                                : SharedData.AppConfig.Company.SellFactor.TruckUnit, (int)viwAccSellFactorRow.Type,
                             viwAccSellFactorRow.BPeygiri, Convert.ToDouble(viwAccSellFactorRow.Request), "", "",
                             (int)viwAccSellFactorRow.RequestUnit, viwAccSellFactorRow.OrderDate,
                             viwAccSellFactorRow.RequestUnit, "", DateAndTime.Now.Date, "", viwAccSellFactorRow.Source);

@@ -279,7 +279,6 @@ namespace AccWin.AccReports
 					panel.cbShowSum.Checked = form.cbShowSum.Checked;
 					panel.cbTerminator.Checked = form.cbTerminator.Checked;
 					panel.cb6Col.Checked = form.cb6Col.Checked;
-					form = null;
 					// The first argument is true for the cost-center view (Shift+Ctrl, or either
 					// cost-center control) and false for the project view, as the panel's flag.
 					frmBalanceCostCenterShow.Show(My.MyProject.Computer.Keyboard.ShiftKeyDown && My.MyProject.Computer.Keyboard.CtrlKeyDown || sender == btnCostCenter || sender == miShowCostCenter, panel);
@@ -356,7 +355,6 @@ namespace AccWin.AccReports
 						form.MdiParent = this.MdiParent;
 						form.ShowReport();
 					}
-					form = null;
 				}
 				else
 				{
@@ -412,7 +410,6 @@ namespace AccWin.AccReports
 					// The book type is the account code's level, one more than its dash count. For
 					// example, "1-2" gives 2 and "1" gives 1.
 					panel.type = (AccTools.AccTypes.BookType)checked(Common.CountChar(selectedAcc.AccCode, '-') + 1);
-					form = null;
 					frmBalanceShow.Show(panel);
 				}
 			}

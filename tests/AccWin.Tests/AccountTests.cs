@@ -65,7 +65,7 @@ namespace AccWin.Tests
             return Row;
         }
 
-        // Job 5: by each info row, by title (spaces ignored), and from another dataset's account (phone: mobile, then Tel1).
+        // By each info row, by title (spaces ignored), and from another dataset's account (phone: mobile, then Tel1).
         [Fact]
         public void FindsByInfoAndTitle()
         {
@@ -135,7 +135,7 @@ namespace AccWin.Tests
             Assert.Equal(new[] { Message }, Shown.Texts);
         }
 
-        // Job 6: by level IDs, level-free, the info row's ID (the deepest given), and by code start and end.
+        // By level IDs, level-free, the info row's ID (the deepest given), and by code start and end.
         [Fact]
         public void FindsByIDsAndCodes()
         {
@@ -213,7 +213,7 @@ namespace AccWin.Tests
             Assert.Equal(Bidi(Code), SharedData.FindAccListRow(Start, End)?.Code);
         }
 
-        // Job 7: a new total, control and detail are saved with their links and come back from the database.
+        // A new total, control and detail are saved with their links and come back from the database.
         [Fact]
         public void FindAccListRowCreatesAndSaves()
         {
@@ -311,7 +311,7 @@ namespace AccWin.Tests
             Db.User(false, false, false);
         }
 
-        // Job 8: a cost center created and saved, then found by code and ID; a project by code; a range's IDs.
+        // A cost center created and saved, then found by code and ID; a project by code; a range's IDs.
         [Fact]
         public void CostCentersAndProjects()
         {
@@ -352,7 +352,7 @@ namespace AccWin.Tests
             Assert.Equal(IDs, SharedData.FindDetailIDs(Type, From, To));
         }
 
-        // Job 9: a number (zeros dropped) plus one; else the first character kept and the rest increased; a lone
+        // A number (zeros dropped) plus one; else the first character kept and the rest increased; a lone
         // non-digit or a blank gives "1".
         [Theory]
         [InlineData("1001", "1002")]
@@ -389,7 +389,7 @@ namespace AccWin.Tests
             }
         }
 
-        // Job 10: the text goes in at the end of the focused box's selection, the caret after it.
+        // The text goes in at the end of the focused box's selection, the caret after it.
         [Fact]
         public void SendStringToKeyboard()
         {
@@ -415,7 +415,7 @@ namespace AccWin.Tests
             Send(other, other, other, "x", "");
         }
 
-        // Job 11: a saved setting comes back on reload after a change (each one set before the first save).
+        // A saved setting comes back on reload after a change (each one set before the first save).
         [Fact]
         public void SaveAndLoadSetting()
         {
@@ -430,7 +430,7 @@ namespace AccWin.Tests
             Assert.Equal(120, s.NumberColumnWidth);
         }
 
-        // Job 11: SetConnection points all four commands of an adapter at a connection, and back at MainConnection.
+        // SetConnection points all four commands of an adapter at a connection, and back at MainConnection.
         [Fact]
         public void SetConnectionMovesAdapter()
         {
@@ -449,7 +449,7 @@ namespace AccWin.Tests
             }
         }
 
-        // Job 12: Between includes both ends, false when they are reversed; Contains is false for no list.
+        // Between includes both ends, false when they are reversed; Contains is false for no list.
         [Theory]
         [InlineData(1, 1, 10, true)]
         [InlineData(10, 1, 10, true)]

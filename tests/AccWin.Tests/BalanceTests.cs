@@ -83,7 +83,7 @@ namespace AccWin.Tests
                 f.Close();
         }
 
-        // Job 15: the panel opens the totals' balance; the range splits opening from turnover,
+        // The panel opens the totals' balance; the range splits opening from turnover,
         // document 4 (after it) is left out.
         [Fact]
         public void BalanceOfTotalsByDate()
@@ -143,7 +143,7 @@ namespace AccWin.Tests
             CloseAll();
         }
 
-        // Job 15, the undelivered orders: ticked, the buyer's total takes in the order's credit
+        // The undelivered orders: ticked, the buyer's total takes in the order's credit
         // (6 x 1000 left) as its ledger does, and a seller with orders alone gets its row (5 x
         // 700); unticked, or with the orders unticked in the list of kinds, they go.
         [Fact]
@@ -180,7 +180,7 @@ namespace AccWin.Tests
             lp.Dispose();
         }
 
-        // Job 16: Enter on a row with children opens its sub-balance (the panel's type is the
+        // Enter on a row with children opens its sub-balance (the panel's type is the
         // code's level) with the settings copied, and the select button sums the marked rows; the
         // cost-center button opens the balance by cost center; Enter on a leaf opens the ledger
         // with the settings copied; a document request from a sub-balance reaches the panel's

@@ -7,7 +7,7 @@ namespace AccWin.Tests
     {
         const string Bad = "شبا صحیح نیست";
 
-        // Job 1. "0170" + account 000000000123456789 + "1827" + "00" is 78 mod 97, so the check digits are 98 - 78 = 20.
+        // "0170" + account 000000000123456789 + "1827" + "00" is 78 mod 97, so the check digits are 98 - 78 = 20.
         [Fact]
         public void CheckIBANAndBankName()
         {
@@ -35,7 +35,7 @@ namespace AccWin.Tests
             Assert.Equal(bank, IBAN.BankName(iban));
         }
 
-        // Job 2. "0170" + 000000000001234573 + "182700" is 95 mod 97: check digits 98 - 95 = 3, written "03".
+        // "0170" + 000000000001234573 + "182700" is 95 mod 97: check digits 98 - 95 = 3, written "03".
         [Fact]
         public void CreateIBANAndBack()
         {
@@ -65,7 +65,7 @@ namespace AccWin.Tests
             Assert.Equal(expected, IBAN.CreateAccountFromIBAN(iban));
         }
 
-        // Job 3. Each of 1010034567 plus 7 + 2, weighted 29 27 23 19 17 twice, sums to 2665; 2665 mod 11 = 3.
+        // Each of 1010034567 plus 7 + 2, weighted 29 27 23 19 17 twice, sums to 2665; 2665 mod 11 = 3.
         [Fact]
         public void CheckAndCorrectSHM()
         {
@@ -98,7 +98,7 @@ namespace AccWin.Tests
             Assert.Equal(expected, SHMC.NearestSHM(ref id));
         }
 
-        // Job 4. DOS keeps the screen's order: "1400", a space, then lam, alef, sin.
+        // DOS keeps the screen's order: "1400", a space, then lam, alef, sin.
         [Fact]
         public void DosToUnicode()
         {

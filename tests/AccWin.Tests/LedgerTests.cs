@@ -62,7 +62,7 @@ namespace AccWin.Tests
             p.Dispose();
         }
 
-        // Job 17: the panel's button opens the ledger of its account for the dates chosen.
+        // The panel's button opens the ledger of its account for the dates chosen.
         [Fact]
         public void LedgerListsTheAccountsItemsInTheRange()
         {

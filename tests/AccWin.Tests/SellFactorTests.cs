@@ -57,7 +57,7 @@ namespace AccWin.Tests
 
         static string[] All(dsDoc ds, int DescType) => Enumerable.Range(0, 3).Select(i => One(ds, DescType, i)).ToArray();
 
-        // Job 13: a truck's sell line from the default template.
+        // A truck's sell line from the default template.
         [Fact]
         public void TruckLineFromDefaultTemplate()
         {
@@ -235,7 +235,7 @@ namespace AccWin.Tests
 
         static long N(string Sql, params object[] Values) => Convert.ToInt64(Q(Sql, Values));
 
-        // Job 14: 120 is free (135 stored) and kept; the rows get their IDs and links.
+        // 120 is free (135 stored) and kept; the rows get their IDs and links.
         [Fact]
         public void SaveNewOrder()
         {

@@ -8,7 +8,7 @@ namespace AccWin.Tests
 {
     public class StartTests
     {
-        // Job 18: the start connects to the database named on the command line, loads the user and opens the main window.
+        // The start connects to the database named on the command line, loads the user and opens the main window.
         [Fact]
         public void StartOpensMainWindowWithReports()
         {

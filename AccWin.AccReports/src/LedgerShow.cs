@@ -7,10 +7,10 @@ using System.Runtime.CompilerServices;
 using System.Security.Permissions;
 using System.Security.Policy;
 using System.Windows.Forms;
-using global::AccWin.AccTools;
-using global::AccWinData;
-using global::Telerik.WinControls;
-using global::Telerik.WinControls.UI;
+using AccWin.AccTools;
+using AccWinData;
+using Telerik.WinControls;
+using Telerik.WinControls.UI;
 
 namespace AccWin.AccReports
 {
